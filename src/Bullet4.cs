@@ -1,0 +1,396 @@
+using System;
+using System.Runtime;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using DG.Tweening;
+
+/// <summary>
+/// Projectile that reacts to what it hits by object name, per level. Renaming a hit object keeps
+/// later hits from matching the same case again.
+/// </summary>
+public class Bullet4 : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	public void desBullet_obj(GameObject obj)
+	{
+		UnityEngine.Object.Destroy(obj);
+		UnityEngine.Object.Destroy(base.gameObject);
+	}
+
+	private void OnCollisionEnter2D(Collision2D obj)
+	{
+		// After the level ends, hits are ignored entirely.
+		if (Game4.state == Game4.States.end)
+		{
+			return;
+		}
+		switch (obj.gameObject.name)
+		{
+		// Destroy waits until the end of the frame, so the level handling below still runs for
+		// this hit.
+		case "upB":
+			UnityEngine.Object.Destroy(base.gameObject);
+			break;
+		}
+		int levelNo = Game4.instance.levelNo;
+		switch (levelNo)
+		{
+		case 0:
+			switch (obj.gameObject.name)
+			{
+			case "0":
+			case "p2_0":
+				this.desBullet_obj(obj.gameObject);
+				break;
+			case "p1":
+				UnityEngine.Object.Destroy(base.gameObject);
+				break;
+			case "p2_1":
+			{
+				Rigidbody2D rigidbody2D = obj.gameObject.AddComponent<Rigidbody2D>();
+				rigidbody2D.gravityScale = 3f;
+				UnityEngine.Object.Destroy(base.gameObject);
+				break;
+			}
+			}
+			break;
+		case 1:
+			switch (obj.gameObject.name)
+			{
+			case "point":
+			case "bian":
+			case "p0":
+			case "p1":
+			case "p2":
+			case "ding":
+			case "1":
+			case "2":
+			case "3":
+			case "4":
+			case "5":
+			case "6":
+			case "7":
+			case "8":
+			case "0":
+				this.desBullet_obj(obj.gameObject);
+				break;
+			case "p4":
+				UnityEngine.Object.Destroy(base.gameObject);
+				Sound.instance.soundAt(35, 0.5f, 0, true);
+				break;
+			}
+			break;
+		case 2:
+			switch (obj.gameObject.tag)
+			{
+			case "obs_":
+				// Only the child named "p" + (7 - sibling count) counts. With 7 children only "p0"
+				// matches, with 5 only "p2". Any other child just removes the bullet.
+				if (obj.gameObject.name == "p" + (7 - obj.transform.parent.childCount))
+				{
+					Sound.instance.soundAt(6, 0.5f, 0, true);
+					this.desBullet_obj(obj.gameObject);
+				}
+				else
+				{
+					UnityEngine.Object.Destroy(base.gameObject);
+				}
+				break;
+			}
+			switch (obj.gameObject.name)
+			{
+			case "g1":
+				obj.gameObject.name = "g1_";
+				break;
+			case "p1_":
+				Sound.instance.soundAt(13, 0.5f, 0, true);
+				// The third BoxCollider2D is switched on only after the 2 second rotation ends.
+				// The object needs at least three box colliders.
+				TweenSettingsExtensions.OnComplete<Tweener>(ShortcutExtensions.DORotate(obj.transform, new Vector3(0f, 0f, 0f), 2f, RotateMode.Fast), delegate()
+				{
+					obj.gameObject.GetComponents<BoxCollider2D>()[2].enabled = true;
+				});
+				// Renamed straight away so a second hit during the rotation does not start it
+				// again.
+				obj.gameObject.name = "p1_0";
+				break;
+			}
+			break;
+		case 3:
+			switch (obj.gameObject.name)
+			{
+			case "p0_":
+			case "p0":
+				UnityEngine.Object.Destroy(base.gameObject);
+				break;
+			case "p1":
+			case "m2":
+				this.desBullet_obj(obj.gameObject);
+				break;
+			}
+			break;
+		case 4:
+			switch (obj.gameObject.name)
+			{
+			case "p1":
+			case "p2":
+			case "p3":
+			case "p4":
+			case "p01":
+			case "p02":
+			case "p03":
+			case "p04":
+				UnityEngine.Object.Destroy(obj.gameObject);
+				UnityEngine.Object.Destroy(base.gameObject);
+				break;
+			case "p5":
+			{
+				Game4.instance.win_l4();
+				// The bullet is stopped and kept for 4 seconds. The renamed target cannot win the
+				// level twice.
+				Game4.delay_do(delegate()
+				{
+					UnityEngine.Object.Destroy(base.gameObject);
+				}, 4f, true);
+				base.gameObject.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+				GameObject gameObject = obj.gameObject;
+				gameObject.name += "_";
+				break;
+			}
+			}
+			break;
+		case 5:
+			switch (obj.gameObject.name)
+			{
+			case "coin":
+				this.desBullet_obj(obj.gameObject);
+				Sound.instance.soundAt(7, 0.5f, 0, true);
+				break;
+			case "mon":
+				InputManager4.lockScreen(1000f);
+				this.desBullet_obj(obj.gameObject);
+				Sound.instance.soundAt(7, 0.5f, 0, true);
+				break;
+			}
+			break;
+		case 9:
+			switch (obj.gameObject.name)
+			{
+			case "p0":
+				UnityEngine.Object.Destroy(base.gameObject);
+				break;
+			}
+			break;
+		}
+	}
+
+	private void OnTriggerEnter2D(Collider2D obj)
+	{
+		if (Game4.state == Game4.States.end)
+		{
+			return;
+		}
+		// Disabling the collider makes each "lau" trigger show its text only once.
+		if (obj.tag == "lau")
+		{
+			Game4.instance.showSaid(obj.transform, false);
+			obj.gameObject.GetComponent<BoxCollider2D>().enabled = false;
+		}
+		int levelNo = Game4.instance.levelNo;
+		switch (levelNo)
+		{
+		case 0:
+			switch (obj.gameObject.name)
+			{
+			case "m2":
+				Game4.instance.playerDie(0f);
+				UnityEngine.Object.Destroy(base.gameObject);
+				break;
+			case "00":
+			{
+				// Each falling piece enables the first collider of the next one, giving the chain
+				// 00, 01, 02. FindChild returns null if that child is missing.
+				obj.GetComponent<Rigidbody2D>().gravityScale = 2f;
+				obj.name = "obs_";
+				Transform transform = obj.transform.parent.FindChild("01");
+				transform.GetComponents<BoxCollider2D>()[0].enabled = true;
+				break;
+			}
+			case "01":
+			{
+				obj.GetComponent<Rigidbody2D>().gravityScale = 2f;
+				obj.name = "obs_";
+				Transform transform2 = obj.transform.parent.FindChild("02");
+				transform2.GetComponents<BoxCollider2D>()[0].enabled = true;
+				break;
+			}
+			case "02":
+				obj.GetComponent<Rigidbody2D>().gravityScale = 1f;
+				obj.name = "obs_";
+				break;
+			}
+			break;
+		case 1:
+			switch (obj.gameObject.name)
+			{
+			case "p0":
+				break;
+			case "p1":
+				// A relative move of 0 over 0.5 seconds acts as a 0.5 second wait before the
+				// collider and sprite appear.
+				TweenSettingsExtensions.OnComplete<Tweener>(TweenSettingsExtensions.SetRelative<Tweener>(ShortcutExtensions.DOMoveX(obj.transform, 0f, 0.5f, false)), delegate()
+				{
+					obj.GetComponents<BoxCollider2D>()[1].enabled = true;
+					obj.GetComponent<SpriteRenderer>().enabled = true;
+				});
+				obj.gameObject.name = "p1_";
+				break;
+			case "p3":
+				TweenSettingsExtensions.OnComplete<Tweener>(TweenSettingsExtensions.SetEase<Tweener>(TweenSettingsExtensions.SetRelative<Tweener>(ShortcutExtensions.DOMoveY(obj.transform, -12f, 1.2f, false)), Ease.Linear), delegate()
+				{
+					obj.transform.parent.FindChild("p4").GetComponent<BoxCollider2D>().enabled = true;
+				});
+				obj.gameObject.name = "p3_";
+				break;
+			case "p6":
+				Game4.delay_do(delegate()
+				{
+					Sound.instance.soundAt(2, 0.5f, 0, true);
+				}, 1f, !Chapter.haveRecord("lau0"));
+				break;
+			}
+			break;
+		case 2:
+			switch (obj.gameObject.name)
+			{
+			case "p1":
+				UnityEngine.Object.Destroy(obj.gameObject);
+				Sound.instance.soundAt(6, 0.5f, 0, true);
+				break;
+			case "p6":
+				obj.name = "p6_";
+				break;
+			}
+			break;
+		case 3:
+			switch (obj.gameObject.name)
+			{
+			case "p01":
+			{
+				InputManager4.lockScreen(10f);
+				Game4.instance.CancelInvoke("shoot_l3");
+				UnityEngine.Object.Destroy(Game4.instance.player.getLevelObj("p1_par"));
+				Transform p0 = Game4.instance.player.getLevelObj("p0").transform;
+				ShortcutExtensions.DOKill(p0, false);
+				p0.name = "p0_";
+				base.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+				// SetParent keeps the world position, so the bullet stays at (0, 0, -1) under p0.
+				// Destroying p0 later removes the bullet too.
+				base.transform.position = new Vector3(0f, 0f, -1f);
+				base.transform.GetComponent<BoxCollider2D>().enabled = false;
+				base.transform.SetParent(p0);
+				// Without the "lau3" record, p0 is removed after 2 seconds and m2_l3 runs at 5
+				// seconds. Otherwise p0 goes now and m2_l3 runs after 2 seconds.
+				if (!Chapter.haveRecord("lau3"))
+				{
+					Game4.delay_do(delegate()
+					{
+						Sound.instance.stopSound_bc();
+						Sound.instance.soundAt(37, 0.5f, 0, true);
+						UnityEngine.Object.Destroy(p0.gameObject);
+						Game4.instance.flash_l3(2f);
+					}, 2f, true);
+					Game4.delay_do(delegate()
+					{
+						Game4.instance.m2_l3();
+					}, 5f, true);
+				}
+				else
+				{
+					Sound.instance.stopSound_bc();
+					Sound.instance.soundAt(37, 0.5f, 0, true);
+					UnityEngine.Object.Destroy(p0.gameObject);
+					Game4.instance.flash_l3(2f);
+					Game4.delay_do(delegate()
+					{
+						Game4.instance.m2_l3();
+					}, 2f, true);
+				}
+				UnityEngine.Object.Destroy(obj.gameObject);
+				// The rename applies before the deferred destroy, so another trigger in this frame
+				// no longer matches "p01".
+				Collider2D collider2D = obj;
+				collider2D.name += "_";
+				break;
+			}
+			case "p2":
+				InputManager4.lockScreen(1f);
+				obj.name = "p2_";
+				break;
+			case "g4":
+				obj.gameObject.name = "g4_";
+				break;
+			}
+			break;
+		case 5:
+			switch (obj.name)
+			{
+			case "p1":
+				UnityEngine.Object.Destroy(base.gameObject);
+				break;
+			case "p1_":
+				break;
+			case "p2":
+				break;
+			case "p5":
+				UnityEngine.Object.Destroy(obj.gameObject);
+				break;
+			case "p6":
+				obj.gameObject.name = "p6_";
+				break;
+			}
+			break;
+		case 6:
+			switch (obj.name)
+			{
+			case "p1":
+				obj.name = "p1_";
+				break;
+			case "p2":
+				obj.name = "p2_";
+				break;
+			case "p4":
+				obj.name = "p4_";
+				break;
+			case "p5":
+				obj.name = "p5_";
+				break;
+			case "p6":
+				Game4.delay_do(delegate()
+				{
+					// The hide runs only if the level is still being played 0.3 seconds later.
+					if (Game4.state == Game4.States.playing)
+					{
+						obj.gameObject.SetActive(false);
+					}
+				}, 0.3f, true);
+				obj.name = "p6_";
+				break;
+			}
+			break;
+		case 8:
+			switch (obj.name)
+			{
+			case "p0":
+				obj.name = "p0_";
+				break;
+			}
+			break;
+		}
+	}
+
+	private int type;
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Runtime;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+/// <summary>
+/// Unity's AOT compilers recognize this attribute by name; the type argument is ignored.
+/// </summary>
+public sealed class MonoPInvokeCallbackAttribute : Attribute
+{
+	public MonoPInvokeCallbackAttribute(Type type)
+	{
+	}
+}
