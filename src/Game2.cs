@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System;
 using DG.Tweening;
 using UnityEngine.UI;
-using DG.Tweening.Plugins.Options;
 using GoogleMobileAds.Api;
-using DG.Tweening.Core;
 using UnityEngine.SceneManagement;
 using UnityEngine.Advertisements;
 

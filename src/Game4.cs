@@ -508,7 +508,7 @@ public class Game4 : MonoBehaviour
     }
 
     //扣子弹
-    public void addBullet(int no)
+    public void addBullet(int no = 1)
     {
         setBulletNo(getBulletNo() + no);
     }
@@ -1947,8 +1947,8 @@ public class Game4 : MonoBehaviour
                     int inv = 10;
                     for (int i = 0; i < length; i++)
                     {
-                        Transform tr = mans.transform.GetChild(i);
-                        tr.Translate(inv * i, 0, 0);
+                        Transform tr_man = mans.transform.GetChild(i);
+                        tr_man.Translate(inv * i, 0, 0);
                     }
                     for (int i = 0; i < length; i++)
                     {

@@ -1,8 +1,5 @@
 using UnityEngine;
-using EasyMobile;
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
-using DG.Tweening.Core;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.Advertisements;

@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using EasyMobile;
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
-using DG.Tweening.Core;
 using UnityEngine.SceneManagement;
 
 /// <summary>

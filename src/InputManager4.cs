@@ -112,7 +112,7 @@ public class InputManager4 : MonoBehaviour
         }
     }
 
-    public static void lockScreen(float time)
+    public static void lockScreen(float time = 0)
     {
         // Seconds to ticks, e.g. lockScreen(1) gives 50 ticks and lockScreen(10) gives 500.
         lockScreen_time = time / 0.02f;
