@@ -570,7 +570,7 @@ public class Game2 : MonoBehaviour
                 Destroy(obj);
             }
         });
-        InputManager0.lockScreen(t);
+        InputManager2.lockScreen(t);
     }
     void loadTip()
     {

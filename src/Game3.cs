@@ -398,7 +398,7 @@ public class Game3 : MonoBehaviour
                     Destroy(obj);
                 }
             });
-        InputManager0.lockScreen(t);
+        InputManager3.lockScreen(t);
     }
 
     void loadTip()

@@ -423,7 +423,7 @@ public class Game4 : MonoBehaviour
             }
         });
         // Input stays locked only during the fade-in. The fade-out can be touched through.
-        InputManager0.lockScreen(t);
+        InputManager4.lockScreen(t);
     }
 
     void loadTip()

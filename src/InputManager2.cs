@@ -206,7 +206,7 @@ public class InputManager2 : MonoBehaviour
 				return;
 			case "back":
 				StartCoroutine(Game.LoadSceneAsync ("Chapter", 0));
-				InputManager0.lockScreen (1f);
+				InputManager2.lockScreen (1f);
 				return;
 			}
 			if (isLock) {

@@ -200,7 +200,7 @@ public class InputManager3 : MonoBehaviour{
 			return;}
 		case "back":{
 			StartCoroutine(Game.LoadSceneAsync("Chapter",0));
-			InputManager0.lockScreen(1);
+			InputManager3.lockScreen(1);
 			return;}
 		}
 		if(isLock){

@@ -180,9 +180,11 @@ namespace UnityEngine
     public static class Time
     {
         public static float timeScale = 1;
-        public static float deltaTime;
+        static float frameDelta;
         public static float unscaledDeltaTime;
         internal static bool inFixed;
+        // Inside FixedUpdate it is the fixed step, as in the engine.
+        public static float deltaTime { get { return inFixed ? Engine.fixedStep : frameDelta; } internal set { frameDelta = value; } }
         public static float time { get { return (float)Engine.now; } }
         public static float fixedDeltaTime { get { return Engine.fixedStep; } }
         public static int frameCount { get { return Engine.frame; } }
