@@ -56,6 +56,7 @@ public class Gui2 : MonoBehaviour {
             }
             else
             {
+                start_text.text = info;
                 // After the last tick, the title scales in and a closing sound plays.
                 start_text.transform.parent.FindChild("title").DOScaleY(1, 2).SetEase(Ease.OutElastic);
                 Sound.instance.soundAt(27, 0.5f, 0, true);
