@@ -63,6 +63,7 @@ public class Gui4 : MonoBehaviour {
             }
             else
             {
+                start_text.text = info;
                 start_text.transform.parent.FindChild("title").DOScaleY(1, 2).SetEase(Ease.OutElastic);
                 Sound.instance.soundAt(6, 0.5f, 0, true);
                 break;
