@@ -11,9 +11,9 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InBack, OutBack, InOutBack, InElastic, OutElastic, InBounce, OutBounce }
-    public enum LoopType { Restart, Yoyo, Incremental }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum Ease { Linear, InSine, OutSine, InQuad, OutQuad, InCubic, InBack, OutBack, OutElastic, OutBounce }
+    public enum LoopType { Restart, Yoyo }
+    public enum RotateMode { Fast, LocalAxisAdd }
 
     public abstract class Tween
     {
@@ -27,7 +27,7 @@ namespace DG.Tweening
         internal TweenCallback onStart, onUpdate, onComplete;
 
         internal abstract void Startup();
-        internal abstract void Apply(float eased, int loop);
+        internal abstract void Apply(float eased);
 
         // Moves the tween on by dt seconds; true once it is over.
         internal bool Step(float dt)
@@ -59,7 +59,7 @@ namespace DG.Tweening
                 p = duration > 0 ? (t - loop * duration) / duration : 1;
             }
             if (loopType == LoopType.Yoyo && loop % 2 == 1) p = 1 - p;
-            Apply(Eases.Evaluate(ease, p), loop);
+            Apply(Eases.Evaluate(ease, p));
             if (onUpdate != null) onUpdate();
             if (done && !killed)
             {
@@ -84,12 +84,10 @@ namespace DG.Tweening
             startValue = getter();
             if (relative) endValue = startValue + endValue;
         }
-        internal override void Apply(float eased, int loop)
+        internal override void Apply(float eased)
         {
             if (offset != null) { setter(startValue + offset(eased)); return; }
-            Vector3 from = startValue, change = endValue - startValue;
-            if (loopType == LoopType.Incremental) from = from + change * loop;
-            setter(from + change * eased);
+            setter(startValue + (endValue - startValue) * eased);
         }
     }
 
@@ -97,7 +95,6 @@ namespace DG.Tweening
     {
         public static void PauseAll() { foreach (Tween t in TweenManager.All()) t.paused = true; }
         public static void PlayAll() { foreach (Tween t in TweenManager.All()) t.paused = false; }
-        public static int KillAll(bool complete = false) { return TweenManager.Kill(null, complete); }
     }
 
     // The hidden object that moves every tween once a frame.
@@ -140,7 +137,7 @@ namespace DG.Tweening
                 n++;
                 if (complete && t.started)
                 {
-                    t.Apply(Eases.Evaluate(t.ease, t.loopType == LoopType.Yoyo && t.loops % 2 == 0 ? 0 : 1), Math.Max(t.loops - 1, 0));
+                    t.Apply(Eases.Evaluate(t.ease, t.loopType == LoopType.Yoyo && t.loops % 2 == 0 ? 0 : 1));
                     t.killed = true;
                     if (t.onComplete != null) t.onComplete();
                 }
@@ -171,26 +168,16 @@ namespace DG.Tweening
                 case Ease.Linear: return p;
                 case Ease.InSine: return 1 - (float)Math.Cos(p * Math.PI / 2);
                 case Ease.OutSine: return (float)Math.Sin(p * Math.PI / 2);
-                case Ease.InOutSine: return -0.5f * ((float)Math.Cos(Math.PI * p) - 1);
                 case Ease.InQuad: return p * p;
-                case Ease.InOutQuad: return p < 0.5f ? 2 * p * p : 1 - 2 * (1 - p) * (1 - p);
                 case Ease.InCubic: return p * p * p;
-                case Ease.OutCubic: return 1 - (1 - p) * (1 - p) * (1 - p);
-                case Ease.InOutCubic: return p < 0.5f ? 4 * p * p * p : 1 - 4 * (1 - p) * (1 - p) * (1 - p);
                 case Ease.InBack: return p * p * ((s + 1) * p - s);
                 case Ease.OutBack: { float q = p - 1; return q * q * ((s + 1) * q + s) + 1; }
-                case Ease.InOutBack: return p < 0.5f ? Evaluate(Ease.InBack, p * 2) / 2 : 0.5f + Evaluate(Ease.OutBack, p * 2 - 1) / 2;
-                case Ease.InElastic: return 1 - Evaluate(Ease.OutElastic, 1 - p);
                 case Ease.OutElastic:
                     if (p <= 0 || p >= 1) return p <= 0 ? 0 : 1;
                     return (float)(Math.Pow(2, -10 * p) * Math.Sin((p - 0.075) * 2 * Math.PI / 0.3) + 1);
-                case Ease.InBounce: return 1 - Bounce(1 - p);
-                case Ease.OutBounce: return Bounce(p);
-                default: return 1 - (1 - p) * (1 - p);
+                case Ease.OutQuad: return 1 - (1 - p) * (1 - p);
             }
-        }
-        static float Bounce(float p)
-        {
+            // OutBounce
             if (p < 1 / 2.75f) return 7.5625f * p * p;
             if (p < 2 / 2.75f) { p -= 1.5f / 2.75f; return 7.5625f * p * p + 0.75f; }
             if (p < 2.5f / 2.75f) { p -= 2.25f / 2.75f; return 7.5625f * p * p + 0.9375f; }
@@ -204,7 +191,6 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T SetRelative<T>(this T t) where T : Tween { t.relative = true; return t; }
-        public static T SetRelative<T>(this T t, bool isRelative) where T : Tween { t.relative = isRelative; return t; }
         public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loops = loops; t.loopType = loopType; return t; }
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
@@ -255,12 +241,12 @@ namespace DG.Tweening
         {
             return To(t, () => new Vector3(t.localScale.y, 0, 0), v => t.localScale = new Vector3(t.localScale.x, v.x, t.localScale.z), new Vector3(end, 0, 0), duration);
         }
-        // Only z turns in 2D. Fast takes the shortest way to the angle; the Add modes add the angle.
+        // Only z turns in 2D. Fast takes the shortest way to the angle; LocalAxisAdd adds the angle.
         public static Tweener DORotate(this Transform t, Vector3 end, float duration, RotateMode mode = RotateMode.Fast)
         {
             Tweener tw = To(t, () => t.eulerAngles, v => t.eulerAngles = v, end, duration);
-            if (mode == RotateMode.LocalAxisAdd || mode == RotateMode.WorldAxisAdd) tw.relative = true;
-            else if (mode == RotateMode.Fast)
+            if (mode == RotateMode.LocalAxisAdd) tw.relative = true;
+            else
                 tw.getter = () =>
                 {
                     Vector3 e = t.eulerAngles;

@@ -38,7 +38,6 @@ namespace UnityEngine
         public static void Frame(float dt = fixedStep)
         {
             frame++;
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             now += Time.deltaTime;
             RunStarts();
@@ -181,28 +180,21 @@ namespace UnityEngine
     {
         public static float timeScale = 1;
         static float frameDelta;
-        public static float unscaledDeltaTime;
         internal static bool inFixed;
         // Inside FixedUpdate it is the fixed step, as in the engine.
         public static float deltaTime { get { return inFixed ? Engine.fixedStep : frameDelta; } internal set { frameDelta = value; } }
         public static float time { get { return (float)Engine.now; } }
-        public static float fixedDeltaTime { get { return Engine.fixedStep; } }
         public static int frameCount { get { return Engine.frame; } }
     }
 
     public static class Debug
     {
-        // Everything the scripts logged, in order; the host may also echo it.
-        public static List<string> logs = new List<string>();
+        // The host may print what the scripts log.
         public static bool echo;
-        static Debug() { Engine.resetting += () => logs.Clear(); }
         public static void Log(object message)
         {
-            string s = message == null ? "Null" : message.ToString();
-            logs.Add(s);
-            if (echo) Console.WriteLine(s);
+            if (echo) Console.WriteLine(message == null ? "Null" : message.ToString());
         }
-        public static void LogWarning(object message) { Log(message); }
         public static void LogError(object message) { Log(message); }
         public static void LogException(Exception e)
         {

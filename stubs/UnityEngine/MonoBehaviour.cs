@@ -27,7 +27,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { Stop(c => c.method == methodName); }
         public void StopCoroutine(IEnumerator routine) { Stop(c => c.first == routine); }
         public void StopCoroutine(Coroutine routine) { Stop(c => c == routine); }
-        public void StopAllCoroutines() { Stop(c => true); }
         void Stop(Func<Coroutine, bool> which)
         {
             foreach (Coroutine c in Engine.routines.Where(c => c.owner == this && which(c)).ToArray()) c.Finish();
@@ -69,7 +68,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
 
     // A running coroutine: a stack of nested IEnumerators and what the top one waits for.
     public class Coroutine : YieldInstruction

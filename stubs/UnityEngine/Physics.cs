@@ -21,7 +21,6 @@ namespace UnityEngine
             return names.Count - 1;
         }
         public static string LayerToName(int layer) { return layer >= 0 && layer < names.Count ? names[layer] : ""; }
-        public static int GetMask(params string[] layers) { return layers.Aggregate(0, (m, n) => m | 1 << NameToLayer(n)); }
     }
 
     public class Collider2D : Behaviour
@@ -31,7 +30,7 @@ namespace UnityEngine
     }
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         internal bool Hit(Vector2 a, Vector2 b, out float t)
         {
             Vector3 s = transform.lossyScale;
@@ -53,7 +52,6 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float gravityScale = 1;
-        public float angularVelocity;
         public bool freezeRotation;
         public RigidbodyType2D bodyType;
         public bool isKinematic
@@ -66,7 +64,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
         public Transform transform { get { return collider == null ? null : collider.transform; } }
         public static implicit operator bool(RaycastHit2D h) { return h.collider != null; }
     }
@@ -86,7 +83,7 @@ namespace UnityEngine
                     if (box.enabled && box.Hit(start, end, out t) && t < bestT)
                     {
                         bestT = t;
-                        best = new RaycastHit2D { collider = box, point = start + (end - start) * t };
+                        best = new RaycastHit2D { collider = box };
                     }
                 }
             }
@@ -104,8 +101,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public float distance;
         public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
@@ -128,7 +123,7 @@ namespace UnityEngine
                     if (Box.Segment(ray.origin, ray.origin + ray.direction * 1e6f, c, half, out t))
                     {
                         float d = t * 1e6f;
-                        if (d <= maxDistance && d < bestT) { bestT = d; hit = new RaycastHit { collider = box, distance = d, point = ray.origin + ray.direction * d }; }
+                        if (d <= maxDistance && d < bestT) { bestT = d; hit = new RaycastHit { collider = box }; }
                     }
                 }
             }

@@ -23,14 +23,12 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         // Every scene asked for, in order.
         public static List<string> requested = new List<string>();
-        static Scene active;
         static List<KeyValuePair<Scene, AsyncOperation>> queue = new List<KeyValuePair<Scene, AsyncOperation>>();
         static SceneManager()
         {
-            Engine.resetting += () => { sceneLoaded = null; requested.Clear(); queue.Clear(); active = new Scene(); };
+            Engine.resetting += () => { sceneLoaded = null; requested.Clear(); queue.Clear(); };
         }
 
-        public static Scene GetActiveScene() { return active; }
         static Scene Named(string name) { return new Scene { name = name, buildIndex = buildScenes.IndexOf(name) }; }
 
         public static void LoadScene(int index) { LoadScene(buildScenes[index]); }
@@ -52,7 +50,7 @@ namespace UnityEngine.SceneManagement
             foreach (var kv in queue.ToArray())
             {
                 queue.Remove(kv);
-                if (kv.Value.mode == LoadSceneMode.Single) { Engine.ClearScene(); active = kv.Key; }
+                if (kv.Value.mode == LoadSceneMode.Single) Engine.ClearScene();
                 sceneLoaded?.Invoke(kv.Key, kv.Value.mode);
                 kv.Value.isDone = true;
             }
@@ -66,7 +64,6 @@ namespace UnityEngine
     {
         internal LoadSceneMode mode;
         public bool isDone;
-        public float progress { get { return isDone ? 1 : 0; } }
     }
 
     public static class Resources
@@ -108,17 +105,14 @@ namespace UnityEngine
         public static bool HasKey(string key) { return store.ContainsKey(key); }
         public static void DeleteKey(string key) { store.Remove(key); }
         public static void DeleteAll() { store.Clear(); }
-        public static void Save() { }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
     }
     public enum KeyCode { None, Space, Escape, T, Return }
 
@@ -134,7 +128,6 @@ namespace UnityEngine
         public static Touch GetTouch(int i) { return touchList[i]; }
         public static Vector3 acceleration { get { return tilt; } }
         public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
-        public static bool GetMouseButtonDown(int b) { return false; }
         internal static void EndFrame() { keysDown.Clear(); }
     }
 
@@ -175,13 +168,11 @@ namespace UnityEngine
         }
         public static void OpenURL(string url) { openedURLs.Add(url); }
         public static void CaptureScreenshot(string file) { screenshots.Add(file); }
-        public static void Quit() { Debug.Log("quit"); }
     }
 
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic = true;
         public Color backgroundColor;
         public static Camera main
         {
@@ -218,14 +209,10 @@ namespace UnityEngine
         // Host entry point: answers by method or field name.
         public static Dictionary<string, object> answers = new Dictionary<string, object>();
         static AndroidJavaObject() { Engine.resetting += () => answers.Clear(); }
-        public string className;
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        public AndroidJavaObject(string className, params object[] args) { }
         static T Answer<T>(string name) { object v; return answers.TryGetValue(name, out v) ? (T)v : default(T); }
         public T Call<T>(string method, params object[] args) { return Answer<T>(method); }
-        public void Call(string method, params object[] args) { }
-        public T Get<T>(string field) { return Answer<T>(field); }
         public T GetStatic<T>(string field) { return Answer<T>(field); }
-        public T CallStatic<T>(string method, params object[] args) { return Answer<T>(method); }
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject

@@ -17,14 +17,12 @@ namespace UnityEngine
         Material own_material;
         public bool enabled = true;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
         // Each renderer has a material of its own, as the engine's material accessor gives.
         public Material material
         {
             get { if (own_material == null) own_material = new Material(); return own_material; }
             set { own_material = value; }
         }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
         internal override void Cloned(Component original)
         {
             if (own_material != null) own_material = new Material(own_material);
@@ -35,7 +33,7 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public bool flipX, flipY;
+        public bool flipX;
         // The sprite's tint; the renderer's material colour is kept apart, as in the engine.
         public Color color = Color.white;
     }
@@ -72,11 +70,9 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
-        public Rect rect;
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture == null ? "" : texture.name };
+            return new Sprite { name = texture == null ? "" : texture.name };
         }
     }
 
@@ -86,7 +82,6 @@ namespace UnityEngine
     {
         public string text = "";
         public Color color = Color.white;
-        public int fontSize;
     }
 
     public class AudioClip : Object { }
@@ -95,13 +90,10 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        public bool loop;
         bool playing;
         public bool isPlaying { get { return playing; } }
         public void Play() { playing = clip != null; }
         public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
-        public void PlayOneShot(AudioClip c, float v = 1) { }
     }
 
     public struct AnimatorStateInfo
@@ -113,15 +105,11 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1;
-        // Triggers set, in order; a trigger moves to the state of its name.
-        public List<string> triggers = new List<string>();
+        // A trigger moves to the state of its name.
         public string state = "";
-        public void SetTrigger(string name) { triggers.Add(name); state = name; }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
+        public void SetTrigger(string name) { state = name; }
         public void Play(string name) { state = name; }
-        public void SetBool(string name, bool v) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { state = state }; }
-        internal override void Cloned(Component original) { triggers = new List<string>(triggers); }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }

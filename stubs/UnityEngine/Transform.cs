@@ -39,15 +39,12 @@ namespace UnityEngine
         public Transform root { get { Transform t = this; while (t.own_parent != null) t = t.own_parent; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int i) { return children[i]; }
-        public int GetSiblingIndex() { return own_parent == null ? 0 : own_parent.children.IndexOf(this); }
         public void SetSiblingIndex(int i)
         {
             if (own_parent == null) return;
             own_parent.children.Remove(this);
             own_parent.children.Insert(Mathf.Clamp(i, 0, own_parent.children.Count), this);
         }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         // Paths like "a/b"; inactive children are found too.
         public Transform Find(string path)
@@ -63,7 +60,6 @@ namespace UnityEngine
             return t;
         }
         public Transform FindChild(string path) { return Find(path); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.own_parent) if (t == p) return true; return false; }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
@@ -96,7 +92,6 @@ namespace UnityEngine
         }
         static float Wrap(float a) { a %= 360; return a < 0 ? a + 360 : a; }
         public Quaternion rotation { get { return Quaternion.Euler(eulerAngles); } set { eulerAngles = value.eulerAngles; } }
-        public Quaternion localRotation { get { return Quaternion.Euler(localEulerAngles); } set { localEulerAngles = value.eulerAngles; } }
 
         public Vector3 TransformPoint(Vector3 local)
         {
@@ -110,8 +105,6 @@ namespace UnityEngine
             Vector3 s = lossyScale;
             return new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
         }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public void Translate(Vector3 v) { Translate(v, Space.Self); }
         public void Translate(Vector3 v, Space space)
@@ -122,7 +115,6 @@ namespace UnityEngine
         public void Translate(float x, float y, float z, Space space) { Translate(new Vector3(x, y, z), space); }
         public void Rotate(Vector3 e) { localEulerAngles = new Vector3(localEulerAngles.x + e.x, localEulerAngles.y + e.y, Wrap(localEulerAngles.z + e.z)); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
     }
 
     public enum Space { World, Self }
@@ -131,7 +123,6 @@ namespace UnityEngine
     {
         // The host sets the size the layout would give.
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
         public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
     }
 }

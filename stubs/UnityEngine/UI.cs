@@ -12,16 +12,12 @@ namespace UnityEngine.Events
     {
         List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
     }
     public class UnityEvent<T0>
     {
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke(T0 arg) { foreach (UnityAction<T0> a in calls.ToArray()) a(arg); }
     }
 }
@@ -37,18 +33,12 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
     }
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize;
-        public Font font;
     }
-    public class Selectable : Behaviour
-    {
-        public bool interactable = true;
-    }
+    public class Selectable : Behaviour { }
     public class Button : Selectable
     {
         public class ButtonClickedEvent : UnityEvent { }
@@ -80,9 +70,6 @@ namespace UnityEngine.EventSystems
         public virtual void OnPointerUp(PointerEventData eventData) { }
         public virtual void OnPointerEnter(PointerEventData eventData) { }
         public virtual void OnPointerExit(PointerEventData eventData) { }
-        public virtual void OnPointerClick(PointerEventData eventData) { }
-        public virtual void OnSelect(BaseEventData eventData) { }
-        public virtual void OnUpdateSelected(BaseEventData eventData) { }
     }
 }
 
@@ -103,7 +90,6 @@ namespace UnityEngine.Advertisements
         public static ShowResult result = ShowResult.Finished;
         public static List<string> shows = new List<string>();
         static Advertisement() { Engine.resetting += () => { ready = true; result = ShowResult.Finished; shows.Clear(); }; }
-        public static bool isShowing { get { return false; } }
         public static bool IsReady() { return ready; }
         public static bool IsReady(string placementId) { return ready; }
         public static void Show() { Show(null, null); }
