@@ -28,10 +28,11 @@ namespace UnityEngine
         public static event Action resetting;
 
         internal static void Register(GameObject go) { objects.Add(go); }
-        internal static IEnumerable<GameObject> Live() { return objects.ToArray().Where(go => !go.destroyed && go.activeInHierarchyOrInactive()); }
+        internal static IEnumerable<GameObject> Live() { return objects.ToArray().Where(go => !go.destroyed && go.inScene()); }
         // Host entry point: the scene's top-level objects, inactive ones too.
         public static GameObject[] Roots() { return Live().Where(go => go.transform.parent == null).ToArray(); }
-        static bool activeInHierarchyOrInactive(this GameObject go) { return !go.transform.root.gameObject.asset; }
+        // Prefabs registered with Resources stay outside the scene.
+        static bool inScene(this GameObject go) { return !go.transform.root.gameObject.asset; }
         internal static void PendingStart(Behaviour b) { starts.Add(b); }
 
         // Runs one frame of dt seconds (before timeScale).
@@ -52,7 +53,6 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Running()) Call(b, "Update", null);
             foreach (Coroutine c in routines.ToArray()) if (c.Due()) c.Step();
             foreach (Invocation i in invokes.ToArray()) i.Tick();
-            foreach (MonoBehaviour b in Running()) Call(b, "LateUpdate", null);
             foreach (Action a in endOfFrame.ToArray()) { endOfFrame.Remove(a); a(); }
             foreach (var d in doomed.ToArray())
                 if (d.Value <= now + 1e-6) { doomed.Remove(d); DestroyNow(d.Key); }

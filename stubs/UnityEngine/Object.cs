@@ -52,7 +52,6 @@ namespace UnityEngine
             return o;
         }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-
     }
 
     public class GameObject : Object

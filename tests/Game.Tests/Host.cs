@@ -23,7 +23,7 @@ public static class Host
         return Camera();
     }
 
-    public static Camera Camera()
+    static Camera Camera()
     {
         GameObject cam = new GameObject("Main Camera") { tag = "MainCamera" };
         cam.transform.position = new Vector3(0, 0, -10);
