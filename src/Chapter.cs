@@ -310,19 +310,22 @@ public class Chapter : MonoBehaviour
         int levelNob = getLevelNob(selectChapter);
         int levelIndex = levelNob - 1;
         // Only finishing the highest unlocked level opens another. Replaying an earlier one
-        // changes nothing.
+        // opens nothing.
         if (selectLevel == levelIndex && levelNob < levelMaxNo)
         {
             levelNob = levelNob + 1;
             PlayerPrefs.SetInt("levelNob_" + selectChapter, levelNob);
             Debug.Log("pass next level:" + levelNob);
-
-            // The finished level's records are dropped and pre_level moves to the newly opened
-            // level.
-            clearPreRecord();
-            selectLevel++;
-            setPreLevel();
         }
+        else if (selectLevel >= levelIndex)
+        {
+            return;
+        }
+
+        // The finished level's records are dropped and pre_level moves to the next level.
+        clearPreRecord();
+        selectLevel++;
+        setPreLevel();
     }
 
     private void showWhite()

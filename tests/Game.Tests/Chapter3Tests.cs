@@ -386,11 +386,15 @@ public class Chapter3Tests
     }
 
     [Fact]
-    public void The_end_buttons_wait_for_the_lock_and_replaying_a_lower_level_opens_nothing()
+    public void The_end_buttons_wait_for_the_lock_and_next_from_a_replayed_level_follows_the_new_level()
     {
         Scene(0);
         PlayerPrefs.SetInt("levelNob_2", 3);
+        PlayerPrefs.SetString("pre_level", "2_0");
         Host.Prefab("level1_3");
+        GameObject l2 = Host.Prefab("level2_3");
+        Host.Make(l2, "bug1"); Host.Make(l2, "Canvas/bians");
+        Host.Make(Host.Prefab("level3_3"), "bt_l3");
         Host.Run(1.1f);
         Hit(Thing("spike", "obs_"));
         Click("end/redo");
@@ -404,7 +408,19 @@ public class Chapter3Tests
         Click("win/next");
         Assert.Equal(1, Game3.levelNo);
         Assert.Equal(3, PlayerPrefs.GetInt("levelNob_2"));
-        Assert.Equal(0, Chapter.selectLevel);
+        Assert.Equal("2-赤壁", cav.transform.Find("title/Text").GetComponent<Text>().text);
+        Assert.Equal("2_1", PlayerPrefs.GetString("pre_level"));
+
+        // From there, clearing the highest open level (3) opens level 4.
+        foreach (int n in new[] { 2, 3 })
+        {
+            Hit(Thing("flag", "win"));
+            Host.Frame();
+            Click("win/next");
+            Assert.Equal(n, Game3.levelNo);
+        }
+        Assert.Equal(4, PlayerPrefs.GetInt("levelNob_2"));
+        Assert.Equal("4-草泥马", cav.transform.Find("title/Text").GetComponent<Text>().text);
         Host.NoErrors();
     }
 }

@@ -296,16 +296,21 @@ public class ScreenTests
         Assert.Equal(3, Chapter.selectLevel);
         Assert.Equal("0_3", PlayerPrefs.GetString("pre_level"));
         Assert.False(PlayerPrefs.HasKey("0_2"));
-        // Replaying an earlier level opens nothing.
+        // Replaying an earlier level opens nothing but moves on the same way.
         Chapter.selectLevel = 1;
+        PlayerPrefs.SetString("pre_level", "0_1");
+        Chapter.record("p1");
         Chapter.passNextLevel();
         Assert.Equal(4, Chapter.getLevelNob(0));
-        Assert.Equal(1, Chapter.selectLevel);
+        Assert.Equal(2, Chapter.selectLevel);
+        Assert.Equal("0_2", PlayerPrefs.GetString("pre_level"));
+        Assert.False(PlayerPrefs.HasKey("0_1"));
         // Up to 11 levels in chapter 0, 7 in the others.
         PlayerPrefs.SetInt("levelNob_0", 11);
         Chapter.selectLevel = 10;
         Chapter.passNextLevel();
         Assert.Equal(11, Chapter.getLevelNob(0));
+        Assert.Equal(10, Chapter.selectLevel);
         Chapter.selectChapter = 1;
         Chapter.selectLevel = 0;
         Chapter.passNextLevel();
