@@ -223,7 +223,7 @@ public class Game4 : MonoBehaviour
     {
         // After a shown ad, the next one is requested after a 2 s delay. When none is loaded, a
         // banner is used instead.
-        if (interstitial.IsLoaded())
+        if (interstitial != null && interstitial.IsLoaded())
         {
             interstitial.Show();
             requestinster_de();

@@ -423,6 +423,20 @@ public class Chapter4Tests : IDisposable
     }
 
     [Fact]
+    public void A_death_at_the_7th_count_before_the_interstitial_is_asked_for_still_ends_with_the_end_panel()
+    {
+        Scene(9);
+        Level9();
+        PlayerPrefs.SetInt("best4", 13);
+        Host.Run(1.5f);
+        Contact("rock");                                  // count 14, 1.5 s in: no interstitial yet
+        Host.Run(1.7f);
+        Assert.Equal(0, end.transform.localPosition.y, 3);
+        Assert.Equal(0, InterstitialAd.shows);
+        Host.NoErrors();
+    }
+
+    [Fact]
     public void Other_buttons_sound_share_rate_leaderboard_and_back()
     {
         Scene(9);
