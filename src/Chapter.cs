@@ -43,6 +43,7 @@ public class Chapter : MonoBehaviour
         screen_rate = (float)Screen.width / Screen.height;
         Camera.main.backgroundColor = cam_col;
         cav.FindChild("flash").GetComponent<Image>().color = new Color(cam_col.r, cam_col.g, cam_col.b, 0f);
+        reportScore();
         // True only when keys chapter0 to chapter3 all exist. The screen then fades to black over
         // 2 s and loads End, with input locked meanwhile.
         if (allPass())
@@ -146,7 +147,7 @@ public class Chapter : MonoBehaviour
     private void reportScore()
     {
         int sum = 0;
-        for (int i = 0; i < 4; i++)
+        for (int i = 1; i <= 4; i++)
         {
             sum = sum + PlayerPrefs.GetInt("best" + i);
         }

@@ -16,7 +16,8 @@ namespace UnityEngine
         public static LocalUser localUser = new LocalUser();
         public static Dictionary<string, long> scores = new Dictionary<string, long>();
         public static int leaderboardShown;
-        static Social() { Engine.resetting += () => { localUser = new LocalUser(); scores.Clear(); leaderboardShown = 0; }; }
+        // A reset keeps the local user: the game's GameCenter signs it in once for the whole process.
+        static Social() { Engine.resetting += () => { scores.Clear(); leaderboardShown = 0; }; }
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
             bool ok = localUser.authenticated;

@@ -266,6 +266,17 @@ public class ScreenTests
         Host.NoErrors();
     }
 
+    [Fact]
+    public void Chapter_picker_reports_the_sum_of_the_four_chapters_bests_to_the_leaderboard()
+    {
+        Picker();
+        int[] bests = { 12, 5, 0, 30 };
+        for (int i = 0; i < 4; i++) PlayerPrefs.SetInt("best" + (i + 1), bests[i]);
+        Host.Frame();
+        Assert.Equal(47, Social.scores["bzAll"]);
+        Host.NoErrors();
+    }
+
     // ---- Progress rules ----
 
     [Fact]
