@@ -1076,11 +1076,11 @@ public class Game0 : MonoBehaviour
     public string getDate_str()
     {
         System.DateTime date_time = System.DateTime.Now;
-        // Year, month and day are joined without zero padding, and the result is parsed as an int
-        // for comparison against the stored "day" value.
+        // Year, month and day are joined with month and day padded to two digits, and the result is
+        // parsed as an int for comparison against the stored "day" value.
         string time_str = date_time.Year + "";
-        time_str += date_time.Month + "";
-        time_str += date_time.Day + "";
+        time_str += date_time.Month.ToString("00");
+        time_str += date_time.Day.ToString("00");
         return time_str;
     }
     #endregion
@@ -1206,9 +1206,10 @@ public class Game0 : MonoBehaviour
     {
         dieNoRecord(obj);
         // When a badge is awarded, the end screen waits 7 s so the badge animation can finish
-        // first. Otherwise the short "lost" sequence plays.
+        // first. Otherwise the short "lost" sequence plays. Either way the state is end at once.
         if (isHaveMask(0))
         {
+            state = States.end;
             delay_do(() =>
             {
                 overSound();
@@ -1871,26 +1872,26 @@ public class Game0 : MonoBehaviour
     }
 
     /// <summary>
-    /// Badges are checked in order, and the first match is the only one awarded on this death. Each
-    /// returns showMask's result, so a badge already earned falls through to false.
+    /// Badges are checked in order, and the first match not yet earned is the only one awarded on
+    /// this death; an earned badge is skipped so the later ones can still be reached.
     /// </summary>
     private bool isHaveMask(int type = 0)
     {
         switch (type)
         {
             case 0:
-                if (PlayerPrefs.GetInt("ding") >= 30) return showMask(2);
-                if (PlayerPrefs.GetInt("xian") >= 20) return showMask(4);
-                if (getLevelDieNo() >= 50) return showMask(6);
-                if (getPassNoAbs() >= 500) return showMask(7);
-                if (getPassNoAbs() >= 1000) return showMask(8);
-                if (PlayerPrefs.GetInt("bian") >= 50) return showMask(12);
-                if (PlayerPrefs.GetInt("wang") >= 100) return showMask(17);
+                if (haveMash(2) && PlayerPrefs.GetInt("ding") >= 30) return showMask(2);
+                if (haveMash(4) && PlayerPrefs.GetInt("xian") >= 20) return showMask(4);
+                if (haveMash(6) && getLevelDieNo() >= 50) return showMask(6);
+                if (haveMash(7) && getPassNoAbs() >= 500) return showMask(7);
+                if (haveMash(8) && getPassNoAbs() >= 1000) return showMask(8);
+                if (haveMash(12) && PlayerPrefs.GetInt("bian") >= 50) return showMask(12);
+                if (haveMash(17) && PlayerPrefs.GetInt("wang") >= 100) return showMask(17);
                 // Time.time counts seconds since the app started, so 3600 means one hour in this
                 // session.
-                if (Time.time >= 3600) return showMask(18);
-                if (getPlayDay() >= 10) return showMask(19);
-                if (getPlayDay() >= 30) return showMask(20);
+                if (haveMash(18) && Time.time >= 3600) return showMask(18);
+                if (haveMash(19) && getPlayDay() >= 10) return showMask(19);
+                if (haveMash(20) && getPlayDay() >= 30) return showMask(20);
                 switch (levelNo)
                 {
                     case 0:

@@ -511,4 +511,31 @@ public class Chapter1Tests
         Assert.Equal(1, PlayerPrefs.GetInt("best1"));
         Host.NoErrors();
     }
+
+    [Fact]
+    public void A_death_at_1000_passes_earns_medal_8_after_medal_7_and_level_11_counts_it_once()
+    {
+        Scene(10);
+        LevelPrefab(10, "man_rec", "bc", "man");
+        Chapter.record("lau0");
+        Chapter.record("lau3");
+        Resources.Register("masks/mask8", new Texture2D(2, 2));
+        PlayerPrefs.SetInt("best1", 1000);
+        PlayerPrefs.SetInt("mask7", 1);
+        Host.Run(0.5f);
+        Host.Down(Move("0"));                          // facing left when the level arms itself
+        Host.Frame();
+        Host.Up(Move("0"));
+        Host.Run(1);
+        Host.Down(Move("1"));                          // turning right on the low floor kills
+        Host.Frame();
+        Host.Up(Move("1"));
+        Host.Frame();
+        Assert.Equal(1, PlayerPrefs.GetInt("mask8"));
+        Host.Run(8);
+        Assert.Equal(1, PlayerPrefs.GetInt("dieNo_l10"));
+        Assert.Equal(1001, PlayerPrefs.GetInt("best1"));
+        Assert.True(end.transform.GetChild(0).gameObject.activeSelf);
+        Host.NoErrors();
+    }
 }
