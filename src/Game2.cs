@@ -145,15 +145,14 @@ public class Game2 : MonoBehaviour
         return false;
     }
     /// <summary>
-    /// The date is the year followed by the month and day with no zero padding, so single-digit
-    /// months and days add one digit each. isOverDay compares it as a plain int against the stored
-    /// "day".
+    /// The date is the year followed by the month and day padded to two digits, so a later day is
+    /// always a larger number. isOverDay compares it as a plain int against the stored "day".
     /// </summary>
     public string getDate_str()
     {
         DateTime dt = DateTime.Now;
         var time = dt.Year.ToString();
-        return  time + dt.Month + dt.Day;
+        return  time + dt.Month.ToString("00") + dt.Day.ToString("00");
     }
     public void setVb_l3(bool b)
     {

@@ -686,7 +686,9 @@ public class Game3 : MonoBehaviour
             });
         Sound.instance.soundAt(1, 0.5f, 0, true);
 
-        delay_do(delegate ()
+        // A timer on this object, not on delay_obj, so the kill in end() after a deadly strike
+        // does not cancel the smoke.
+        transform.DOMoveX(0, 1).SetRelative().OnComplete(delegate ()
         {
             // Striking "m1" plays its lines before the smoke; any other target smokes after 1 s.
             if(tr.name == "m1")
@@ -708,7 +710,7 @@ public class Game3 : MonoBehaviour
             {
                 showSmoke(tr.position);
             }
-        }, 1);
+        });
         return light.transform;
     }
 
@@ -736,15 +738,14 @@ public class Game3 : MonoBehaviour
     }
 
     /// <summary>
-    /// Year, month and day are joined without padding. Example: 2023-1-15 gives "2023115" and
-    /// 2023-11-5 gives "2023115" too, so different days can produce the same number or numbers out
-    /// of order.
+    /// Year, month and day are joined with month and day padded to two digits. Example: 2023-1-15
+    /// gives "20230115" and 2023-11-5 gives "20231105", so a later day is always a larger number.
     /// </summary>
     public string getDate_str()
     {
         DateTime d = DateTime.Now;
         string year_s = d.Year+"";
-        string s = year_s + d.Month + d.Day;
+        string s = year_s + d.Month.ToString("00") + d.Day.ToString("00");
         return s;
     }
 
@@ -1033,7 +1034,7 @@ public class Game3 : MonoBehaviour
                                                         // logic runs while the gift buttons are offered.
                                                         state = States.end;
                                                         Sound.instance.soundAt(56, 0.5f, 0, true);
-                                                    }, getSaidTime(lau8) + 0.1f);
+                                                    }, getSaidTime(lau9) + 0.1f);
                                                 }, 5);
                                             }, 4);
                                         }, 0.1f);
@@ -1718,8 +1719,8 @@ public class Game3 : MonoBehaviour
     }
 
     /// <summary>
-    /// Seconds since midnight; a countdown that runs past midnight goes wrong, because the value
-    /// wraps back to 0.
+    /// Seconds since midnight; the value wraps back to 0 at midnight, so the callers add a day
+    /// before taking the difference modulo a day.
     /// </summary>
     int getSecond()
     {
@@ -1750,7 +1751,7 @@ public class Game3 : MonoBehaviour
         {
             t_l4 = getSecond();
         }
-        int count = getSecond() - t_l4;
+        int count = (getSecond() - t_l4 + 86400) % 86400;
         float display_t = 60 - count;
         if (display_t < 0)
         {
@@ -1775,7 +1776,7 @@ public class Game3 : MonoBehaviour
             }
             if (focusStatus)
             {
-                int count = getSecond() - t_l4;
+                int count = (getSecond() - t_l4 + 86400) % 86400;
                 if (count > 60)
                 {
                     hideTipBt();

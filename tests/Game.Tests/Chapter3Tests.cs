@@ -423,4 +423,33 @@ public class Chapter3Tests
         Assert.Equal("4-草泥马", cav.transform.Find("title/Text").GetComponent<Text>().text);
         Host.NoErrors();
     }
+
+    [Fact]
+    public void Level_1_offers_the_gifts_once_the_last_line_after_the_lightning_on_the_tall_man_is_said()
+    {
+        Scene(0, "lau0", l =>
+        {
+            Host.Make(l, "p0");
+            Host.Make(l, "m1").transform.position = new Vector3(7, 0, 0);
+            Lau(l, "lau10");
+            Lau(l, "lau8", "一二三四五六七八九十");
+            Lau(l, "lau9");
+            Lau(l, "pic/lau11");
+            l.transform.Find("pic").gameObject.SetActive(false);
+        });
+        Host.Make(Host.Prefab("lightning"), "bolt", typeof(SpriteRenderer));
+        Host.Prefab("bian");
+        Host.Prefab("smoke");
+        GameObject gift = Host.Make(cav, "playing/bt1_l0");
+        Host.Make(cav, "playing/bt_l0").SetActive(false);
+        gift.SetActive(false);
+        Host.Frame();
+        Player.transform.position = new Vector3(8, 0, -1);    // walked up beside the tall man
+        for (int i = 0; i < 2000 && !Chapter.haveRecord("lau9"); i++) Host.Frame();
+        Host.Run(1);                                          // lau9's one line takes 1.32 s, then 0.1 s
+        Assert.False(gift.activeSelf);
+        Host.Run(0.5f);
+        Assert.True(gift.activeSelf);
+        Host.NoErrors();
+    }
 }
