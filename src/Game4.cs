@@ -199,10 +199,8 @@ public class Game4 : MonoBehaviour
 
     void requestinster_de(float t = 2)
     {
-        delay_do(() =>
-        {
-            requestInter();
-        }, t);
+        // An Invoke, not a delay_do, so playerDie's kill of the delay tweens does not cancel it.
+        Invoke("requestInter", t);
     }
 
     void requestInter()
@@ -581,8 +579,7 @@ public class Game4 : MonoBehaviour
         game = this;
         Camera.main.backgroundColor = Chapter.cam_col;
         passNo = PlayerPrefs.GetInt("best4", 0);
-        // delay_obj must exist before anything calls delay_do. requestinster_de just below already
-        // depends on it.
+        // delay_obj must exist before anything calls delay_do.
         delay_obj = new GameObject();
         delay_obj.name = "delay_obj";
         tipBt = cav.transform.FindChild("tipBt");
@@ -2986,6 +2983,9 @@ public class Game4 : MonoBehaviour
             case 2:
                 CancelInvoke("shoot_l2");
                 Debug.Log("cancel shoot_l2");
+                break;
+            case 3:
+                CancelInvoke("shoot_l3");
                 break;
             case 4:
                 level_obj.transform.FindChild("p0").DOKill();

@@ -313,6 +313,8 @@ public class Chapter4Tests : IDisposable
         Lau(l, "lau2", "ab");
         Lau(l, "lau4");
         foreach (string o in new[] { "man", "woman", "water", "bc1", "p0/gun" }) Host.Make(l, o, typeof(SpriteRenderer));
+        Host.Make(l, "p1_par");
+        Host.Make(l, "rock", typeof(BoxCollider2D)).tag = "obs_";
         Host.Make(l, "bc", typeof(SpriteRenderer)).SetActive(false);
         Host.Prefab("prop3/p1").AddComponent<Rigidbody2D>();
         PlayerPrefs.SetString("3_3", "lau0");            // the opening was seen on an earlier try
@@ -330,6 +332,11 @@ public class Chapter4Tests : IDisposable
         Assert.Equal(Game4.States.playing, Game4.state);
         Assert.Equal(40, game.getBulletNo());
         Assert.True(player.GetComponent<SpriteRenderer>().enabled);
+        Host.Run(3.1f);
+        Assert.Single(LevelObj("p1_par").transform.Cast<Transform>());
+        Contact("rock");                                  // the gun stops with the player
+        Host.Run(4);
+        Assert.Equal(Game4.States.end, Game4.state);
         Host.NoErrors();
     }
 
@@ -419,6 +426,9 @@ public class Chapter4Tests : IDisposable
         Click(tip);
         Host.Run(1.1f);
         Assert.True(tip == null);
+
+        for (int count = 9; count <= 14; count++) dieAndRedo();
+        Assert.Equal(2, InterstitialAd.shows);            // the shown one was replaced by a loaded one
         Host.NoErrors();
     }
 
