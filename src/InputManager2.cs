@@ -83,8 +83,8 @@ public class InputManager2 : MonoBehaviour
 
 	void FixedUpdate()
 	{
-		// While the countdown runs, touches and the T key are not read at all, so onClick cannot
-		// fire, not even for sound or back.
+		// While the countdown runs, touches on the "touch" layer and the T key are not read. The UI
+		// buttons call onClick themselves, so sound and back still work.
 		if (lockScreen_time > 0f) {
 			lockScreen_time--;
 			return;

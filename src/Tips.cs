@@ -17,13 +17,13 @@ public class Tips : MonoBehaviour {
     private bool playing = true;
     private int pre_toucnNo = 0;
     /// <summary>
-    /// The lower half of the screen is the walk zone; this is read once, when the object is
-    /// created.
+    /// The lower half of the screen is the walk zone; this is read once, in Start.
     /// </summary>
-    private int h = Screen.height / 2;
+    private int h;
     private float lockTime = 0;
     // Use this for initialization
     void Start () {
+        h = Screen.height / 2;
         // With dis = 15, each step is 0.5 units, so crossing the path takes 30 steps.
         step_inv = dis / 30;
         foreach (Transform t in brain)

@@ -20,11 +20,12 @@ public class Tips4 : MonoBehaviour
     private float ang;
     private bool playing = true;
     private int pre_toucnNo = 0;
-    private int h = Screen.height / 2;
+    private int h;
     private float lockTime = 0;
     // Use this for initialization
     void Start()
     {
+        h = Screen.height / 2;
         // Forces the chapter to 3, so the resource and scene names built later use 4.
         Chapter.selectChapter = 3;
         step_inv = dis / 30;
