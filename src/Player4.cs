@@ -30,6 +30,8 @@ public class Player4 : MonoBehaviour {
             Debug.Log("Err:own=null");
         }
         ani = GetComponent<Animator>();
+        ground_d = transform.FindChild("ground_d");
+        ground_d1 = transform.FindChild("ground_d1");
     }
 
     public void propRot(Transform tr,float ang,char type)
