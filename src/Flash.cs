@@ -168,8 +168,7 @@ public class Flash : MonoBehaviour {
     //在一坨中循环
     public bool showSaid(Transform obj, bool isSaid = false)
     {
-        Transform tr = obj;
-        StartCoroutine(showSaid_1(tr));
+        StartCoroutine(showSaid_1(obj));
         return true;
     }
     IEnumerator showSaid_1(Transform lau_par)

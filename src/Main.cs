@@ -28,8 +28,7 @@ public class Main :MonoBehaviour{
     void setSound(){
         // A stored value of 0, which is also what an unset key returns, shows the child of the
         // sound button; any other value hides it.
-        bool s=PlayerPrefs.GetInt("sound")==0;     
-        cav.FindChild("sound").GetChild(0).gameObject.SetActive(s);
+        cav.FindChild("sound").GetChild(0).gameObject.SetActive(PlayerPrefs.GetInt("sound")==0);
     }
     
     void setPositionX(Transform tr,float x){
@@ -133,8 +132,7 @@ public class Main :MonoBehaviour{
         // Ignores every press while a lock is running, including presses on other buttons.
         if(lockTime>0)return;
         
-        string name=obj.name;
-        switch(name){
+        switch(obj.name){
             case "rate":       
                 Game.toReview();
                 setLockTime(0.5f);

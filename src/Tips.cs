@@ -44,8 +44,7 @@ public class Tips : MonoBehaviour {
     private void setRain()
     {
         // There is a 50% chance of spawning the rain effect.
-        var nob = Random.Range(0, 2) == 0 ? false : true;
-        if (nob)
+        if (Random.Range(0, 2) != 0)
         {
             Instantiate(Resources.Load("rain"));
         }

@@ -44,8 +44,7 @@ public class Tips4 : MonoBehaviour
     static TweenCallback storedCallback;
     private void setRain()
     {
-        var nob = Random.Range(0, 2) == 0 ? false : true;
-        if (nob)
+        if (Random.Range(0, 2) != 0)
         {
             Instantiate(Resources.Load("rain"));
         }
