@@ -81,7 +81,7 @@ public class Chapter : MonoBehaviour
     private void setRain()
     {
         // Rain appears on half of the visits.
-        bool isShow = (UnityEngine.Random.Range(0, 2) == 0) ? false : true;
+        bool isShow = UnityEngine.Random.Range(0, 2) != 0;
         if (isShow)
         {
             Instantiate(Resources.Load("rain"));

@@ -19,7 +19,7 @@ public class Sound : MonoBehaviour {
         own = this;
 
         // The setting is stored as 1 or 0 and defaults to on.
-        sounded = PlayerPrefs.GetInt("sound", 1) == 1 ? true : false;
+        sounded = PlayerPrefs.GetInt("sound", 1) == 1;
 
     }
     private int pre_index = -1;

@@ -221,7 +221,7 @@ public class Tips : MonoBehaviour {
         flash.GetComponent<UnityEngine.UI.Graphic>().DOFade(1, 0.5f).OnComplete(() =>
         {
             // Shows the child named "0" or "1", then loads the scene for the current chapter.
-            flash.transform.FindChild(type.ToString()).gameObject.SetActive(true);
+            flash.FindChild(type.ToString()).gameObject.SetActive(true);
             UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("Game"+ (Chapter.selectChapter + 1));
         });
     }
