@@ -100,8 +100,8 @@ public class Tips : MonoBehaviour {
         float de_time = 1;
         // Starts 1000 units above the centre and drops into place with an overshoot.
         help_obj.transform.localPosition = new Vector3(0, 1000, -1);
-        var cero = Chapter.selectChapter == 1 ? 0.8f : 1;
-        help_obj.transform.localScale = new Vector3(cero, cero, 1);
+        var sca = Chapter.selectChapter == 1 ? 0.8f : 1;
+        help_obj.transform.localScale = new Vector3(sca, sca, 1);
         help_obj.transform.DOLocalMoveY(0, de_time).SetEase(Ease.OutBack);
         // Locks input for the same 1 second as the drop-in.
         this.setLockTime(de_time);
