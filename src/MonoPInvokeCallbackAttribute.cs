@@ -1,7 +1,4 @@
 using System;
-using System.Runtime;
-using System.Runtime.CompilerServices;
-using UnityEngine;
 
 /// <summary>
 /// Unity's AOT compilers recognize this attribute by name; the type argument is ignored.
