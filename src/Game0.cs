@@ -224,11 +224,11 @@ public class Game0 : MonoBehaviour
         InputManager0.lockScreen(15);
         // haveMash returns true while the badge is not yet earned. Cases that do not call it keep
         // true, so their scene time is never shortened.
-        bool haveDead = true;
+        bool maskLeft = true;
         switch (levelNo)
         {
             case 0://刷牙
-                haveDead = haveMash(1);
+                maskLeft = haveMash(1);
                 Transform man_p0 = pass_tr.FindChild("man");
                 Transform bian = man_p0.FindChild("bian");
                 man_p0.DOMoveX(-0.35f, 1).SetEase(Ease.OutBack).OnComplete(() =>
@@ -273,7 +273,7 @@ public class Game0 : MonoBehaviour
                     , getSaidTime(lau));
                 });de_time = 8; break;
             case 2://起跳
-                haveDead = haveMash(11);
+                maskLeft = haveMash(11);
                 pass_tr.DOMoveX(1.2f, 1).SetEase(Ease.OutBack).OnComplete(() =>
                 {
                     Transform lau = pass_tr.FindChild("lau0");
@@ -288,7 +288,7 @@ public class Game0 : MonoBehaviour
                     }, getSaidTime(lau));
                 }); de_time = 12; break;
             case 3://飞机
-                haveDead = haveMash(10);
+                maskLeft = haveMash(10);
                 InputManager0.lockScreen(1000);
                 Transform m0_2 = pass_tr.FindChild("m0");
                 pass_tr.DOMoveX(4, 1).SetEase(Ease.Linear).OnComplete(() =>
@@ -307,7 +307,7 @@ public class Game0 : MonoBehaviour
                 });
                 de_time = 17; break;
             case 4://墙
-                haveDead = haveMash(22);
+                maskLeft = haveMash(22);
                 pass_tr.DOMoveX(0, 1).SetEase(Ease.OutBack).OnComplete(()=> {
                     {
                         //人物出场
@@ -342,7 +342,7 @@ public class Game0 : MonoBehaviour
                 // Here the scene length follows the dialogue: the full dialogue time plus 2 s.
                 de_time = getSaidTime(lou0_0, -1)+2; break;
             case 6://气球
-                haveDead = haveMash(24);
+                maskLeft = haveMash(24);
                 pass_tr.DOMoveX(1, 1).SetEase(Ease.OutBack).OnComplete(() =>
                 {
                     {
@@ -412,7 +412,7 @@ public class Game0 : MonoBehaviour
 
                 de_time = 8; break;
             case 9://电脑
-                haveDead = haveMash(27);
+                maskLeft = haveMash(27);
                 Transform lau0_9 = pass_tr.FindChild("lau0"); lau0_9.name += "p";
 
                 pass_tr.DOMoveX(0, 1).SetEase(Ease.OutBack).OnComplete(() =>
@@ -451,7 +451,7 @@ public class Game0 : MonoBehaviour
         }
         // When the level's badge was already earned, no badge animation plays, so the scene is cut
         // by 4 s.
-        if (!haveDead)
+        if (!maskLeft)
         {
             de_time -= 4;
         }

@@ -556,9 +556,9 @@ public class Player0 : MonoBehaviour {
                         // 0.01745328 is about pi/180. With z = 0, ang = 90 degrees, cos is 0 and
                         // sin is 1, so the launch is (0, 12): straight up.
                         float ang = 0.01745328f * (obj.transform.eulerAngles.z + 90);
-                        float yy = Mathf.Cos(ang) * len;
-                        float xx = Mathf.Sin(ang) * len;
-                        GetComponent<Rigidbody2D>().velocity = new Vector2(yy, xx);
+                        float xx = Mathf.Cos(ang) * len;
+                        float yy = Mathf.Sin(ang) * len;
+                        GetComponent<Rigidbody2D>().velocity = new Vector2(xx, yy);
                         // Renamed "p0_" at once so further touches are ignored during the squash,
                         // then back to "p0" after launch so the pad works again.
                         obj.gameObject.name = "p0";
