@@ -455,18 +455,17 @@ public class Game0 : MonoBehaviour
         {
             de_time -= 4;
         }
-        // The death count was read when passAn started. The copy keeps the value the closure uses
-        // when the delay fires.
-        int die_nob = die_no;
+        // The death count was read when passAn started; the closure uses that value when the delay
+        // fires.
         delay_do(() =>
         {//下一关
             // Only one route advances the level. showMask(..., true) does it itself after the
             // badge slides out. If no badge was shown, intoNextLevel runs here instead.
             bool haveM = false;
-            if (die_nob > 10)//死亡次数多时屏蔽教程
+            if (die_no > 10)//死亡次数多时屏蔽教程
             {
             }
-            else if (die_nob == 0)
+            else if (die_no == 0)
             {//第0关独有的一个第一次死亡教程
                 haveM = showMask(3, true);
             }

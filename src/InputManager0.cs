@@ -366,8 +366,7 @@ public class InputManager0 : MonoBehaviour
 			button.gameObject.SetActive(false);
 			// Stores the date so the daily bonus can be compared against it later. The date string
 			// must parse as an integer or this throws.
-			int day0 = int.Parse (Game0.instance.getDate_str ());
-			PlayerPrefs.SetInt ("day", day0);
+			PlayerPrefs.SetInt ("day", int.Parse (Game0.instance.getDate_str ()));
 			break;
 		case "tipBc":
 			Game0.instance.showTips (button.gameObject);

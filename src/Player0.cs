@@ -471,7 +471,7 @@ public class Player0 : MonoBehaviour {
                     obj.name += "_";
                     break;
                 case "lau1":
-                    bool isSaid1=showSaid(obj.transform);
+                    showSaid(obj.transform);
                     GameObject jjpTr=getLevelObj("p2");
                     jjpTr.transform.DORotate(new Vector3(0, 0, 0), 0.3f).SetEase(Ease.Linear).SetDelay(0.3f);
                     obj.name += "_";
@@ -926,8 +926,8 @@ public class Player0 : MonoBehaviour {
     /// </summary>
     bool haveSpace(float type)
     {
-        Vector2 pyT = (Vector2)points[2].position;
-        Vector2 pyF = (Vector2)points[3].position;
+        Vector2 pyT = points[2].position;
+        Vector2 pyF = points[3].position;
         // Any positive type counts as 1, zero or negative as -1.
         int ty = type > 0 ? 1 : -1;
         bool ysT = Physics2D.Linecast(new Vector2(pyT.x - 0.5f * ty, pyT.y), pyT, 1 << LayerMask.NameToLayer("ground"));
@@ -966,8 +966,8 @@ public class Player0 : MonoBehaviour {
         transform.Translate(delt,0,0);
     }
 	public void moveUp(){
-		Vector2 upT = (Vector2)points [0].position;
-		Vector2 upF = (Vector2)points [1].position;
+		Vector2 upT = points [0].position;
+		Vector2 upF = points [1].position;
 		// A 0.5-unit line ending at each upper probe looks for ground above; a hit on either, or
 		// canJump, allows the jump.
 		bool upyT= Physics2D.Linecast(new Vector2(upT.x,upT.y+0.5f),upT,1<<LayerMask.NameToLayer("ground"));

@@ -17,15 +17,11 @@ public class Prop0 : MonoBehaviour
 			// removes the piece that was hit.
 			switch (obj.gameObject.name) {
 			case "00_":
-				Transform t0 = obj.transform.parent.FindChild ("01");
-				Rigidbody2D g1 = t0.GetComponent<Rigidbody2D> ();
-				g1.bodyType = RigidbodyType2D.Dynamic;
+				obj.transform.parent.FindChild ("01").GetComponent<Rigidbody2D> ().bodyType = RigidbodyType2D.Dynamic;
 				Destroy (obj.gameObject);
 				break;
 			case "01":
-				Transform t1 = obj.transform.parent.FindChild ("02");
-				Rigidbody2D g2 = t1.GetComponent<Rigidbody2D> ();
-				g2.bodyType = RigidbodyType2D.Dynamic;
+				obj.transform.parent.FindChild ("02").GetComponent<Rigidbody2D> ().bodyType = RigidbodyType2D.Dynamic;
 				Destroy (obj.gameObject);
 				break;
 			}
@@ -35,8 +31,7 @@ public class Prop0 : MonoBehaviour
 			case "p0":
 			case "p1_":
 			case "p2_":
-				var r0 = obj.gameObject.GetComponent<Rigidbody2D> ();
-				r0.isKinematic = true;
+				obj.gameObject.GetComponent<Rigidbody2D> ().isKinematic = true;
 				// Renamed so later hits no longer match these cases.
 				obj.gameObject.name = "pp";
 				break;
