@@ -264,7 +264,7 @@ public class Game0 : MonoBehaviour
             case 1://陷阱
                 pass_tr.DOMoveX(0, 1).SetEase(Ease.OutBack).OnComplete(()=> {
                     //人物出场
-                    Transform lau = pass_tr.FindChild("lau0"); ;
+                    Transform lau = pass_tr.FindChild("lau0");
                     lau.name += "_p"; 
                     showSaid(lau, true);
                     delay_do(()=> {
@@ -752,7 +752,7 @@ public class Game0 : MonoBehaviour
         // Setting the time scale to 0 pauses gameplay and every scaled tween, including pending
         // delay_do calls, until it is restored.
         Time.timeScale = 0;
-        Transform _man = cav.transform.FindChild("tipMan");
+        Transform _man = cav.FindChild("tipMan");
         Text manSaid = _man.FindChild("Text").GetComponent<Text>();
         _man.gameObject.SetActive(true);
         switch (type)
@@ -991,7 +991,7 @@ public class Game0 : MonoBehaviour
         {//屏蔽编辑器上的关卡
             pre_level.SetActive(false);
         }
-        tipBt = cav.transform.FindChild("tipBt");
+        tipBt = cav.FindChild("tipBt");
         loadLevel(0);
 
         //读取时间，有需要时获取死亡积分
@@ -1019,8 +1019,7 @@ public class Game0 : MonoBehaviour
     void setSound()
     {
         // A stored "sound" of 0 (the default) shows the first child of the sound button.
-        bool state_0 = PlayerPrefs.GetInt("sound") == 0 ? true : false;
-        cav.FindChild("playingSet/sound").GetChild(0).gameObject.SetActive(state_0);
+        cav.FindChild("playingSet/sound").GetChild(0).gameObject.SetActive(PlayerPrefs.GetInt("sound") == 0);
     }
     /// <summary>
     /// 设置章节名称
@@ -1496,7 +1495,7 @@ public class Game0 : MonoBehaviour
                 if (Chapter.haveRecord("banner1"))
                 {
                     instance.player.getLevelObj("book1").GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Dynamic;//掉落物体
-                    instance.player.getLevelObj("book").GetComponents<BoxCollider2D>()[1].enabled = false; ;//左边的框不需要了
+                    instance.player.getLevelObj("book").GetComponents<BoxCollider2D>()[1].enabled = false;//左边的框不需要了
                 }else if (Chapter.haveRecord("buybook"))
                 {
                     showTipBt( 6);//提示书店之类
@@ -1560,7 +1559,7 @@ public class Game0 : MonoBehaviour
                 // A 1000 s lock holds input for the rest of the ending. showEndPic then loads the
                 // chapter scene.
                 InputManager0.lockScreen(1000);
-                level.transform.FindChild("cloud").transform.DOMoveX(-20, 20).SetEase(Ease.Linear);
+                level.transform.FindChild("cloud").DOMoveX(-20, 20).SetEase(Ease.Linear);
                 Sound.instance.soundAt(44);
                 delay_do(() => {
                     Transform lau0_14 = level.transform.FindChild("lau0");
@@ -1810,7 +1809,7 @@ public class Game0 : MonoBehaviour
         Chapter.record(obj.name);
         //按时间出图
         StartCoroutine(showSaid_1(obj));
-        float delay = getSaidTime(obj); ;
+        float delay = getSaidTime(obj);
         // This only extends an existing input lock. It never shortens a longer one that is already
         // running.
         if (delay > InputManager0.getLockTime_second())
@@ -1860,7 +1859,7 @@ public class Game0 : MonoBehaviour
         // The whole dialogue parent is destroyed after its last line, so a later FindChild with
         // the same name finds nothing. The null check covers a parent already removed, for example
         // by a level reload.
-        if (lau_par) Destroy(lau_par.gameObject); ;//y移除该类实例
+        if (lau_par) Destroy(lau_par.gameObject);//y移除该类实例
 
     }
 

@@ -136,8 +136,8 @@ public class Gui0 : MonoBehaviour {
 	}
 	
 	public void buttonDown(Transform button){
-		Vector3 local = button.transform.localScale;
-		button.transform.localScale = local * 0.8f;
+		Vector3 local = button.localScale;
+		button.localScale = local * 0.8f;
 	}
 	
 }

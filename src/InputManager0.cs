@@ -156,11 +156,11 @@ public class InputManager0 : MonoBehaviour
 			break;
 		case "tipMan":
 			Time.timeScale = 1;
-			obj.gameObject.SetActive (false);
+			obj.SetActive (false);
 			break;
 		case "help":
 			SceneManager.LoadSceneAsync("Tips");
-			obj.gameObject.SetActive (false);
+			obj.SetActive (false);
 			lockScreen (1f);
 			break;
 		case "sound":
@@ -200,7 +200,7 @@ public class InputManager0 : MonoBehaviour
 				Chapter.selectChapter = clickNo;
 				StartCoroutine (Game.LoadSceneAsync ("Chapter", 0));
 			}
-			obj.gameObject.SetActive (false);
+			obj.SetActive (false);
 			Sound.instance.soundAt (24, 0.5f,0);
 
 			// The long lock keeps further taps out while the scene loads.
@@ -245,10 +245,10 @@ public class InputManager0 : MonoBehaviour
 			break;
 		case "banner":
 			button.gameObject.GetComponent<Button>().enabled = false;
-			button.transform.parent.GetChild(1).DOLocalMoveX(-250,0.5f).SetRelative();
+			button.parent.GetChild(1).DOLocalMoveX(-250,0.5f).SetRelative();
 			break;
 		case "banner1":
-			button.transform.parent.gameObject.SetActive(false);
+			button.parent.gameObject.SetActive(false);
 			Gui0.instance.hideEndInfo (false);
 			setLayerMask ("playing");
 			Game0.instance.playerAni ("init");
@@ -265,7 +265,7 @@ public class InputManager0 : MonoBehaviour
 				lau7.SetActive(false);
 			},1.5f);
 			Sound.instance.soundAt(9, 0.5f,0);
-			button.transform.DORotate (new Vector3 (0, 0, 90),2f).SetEase(Ease.OutElastic).OnComplete(delegate { 
+			button.DORotate (new Vector3 (0, 0, 90),2f).SetEase(Ease.OutElastic).OnComplete(delegate { 
 				lau7.SetActive(false);
 				Game0.instance.playerDie (null);
 				GameObject iap=Game0.instance.player.getLevelObj("Canvas").transform.FindChild("iap").gameObject;

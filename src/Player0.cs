@@ -466,7 +466,7 @@ public class Player0 : MonoBehaviour {
 						    jjbTr.DOMoveX(8, 5).SetDelay(1f).SetEase(Ease.Linear).SetRelative(); 
 					    }
 					   if (getLevelObj("p7")) {
-						    getLevelObj("p7").gameObject.SetActive (false);
+						    getLevelObj("p7").SetActive (false);
 					    }
                     obj.name += "_";
                     break;
@@ -522,7 +522,7 @@ public class Player0 : MonoBehaviour {
                     // Random.Range with int bounds excludes the upper one, so ra is 0 or 1 and
                     // flipX is a coin toss.
                     int ra = Random.Range(0, 2);
-                    bool tof = ra == 0 ? false : true;
+                    bool tof = ra != 0;
                     SpriteRenderer ss = aObj.GetComponent<SpriteRenderer>();
                     ss.flipX = tof;
                     // Fades in and back out only when m0 is fully transparent, so touches during
@@ -605,7 +605,7 @@ public class Player0 : MonoBehaviour {
 					    }
 					    pObj.transform.DOKill();
 					    // Renaming to "p1_" arms the level 4 "p1_" collision case.
-					    pObj.gameObject.name = "p1_";
+					    pObj.name = "p1_";
 					     Sound.instance.soundAt(38,0.5f); 
 					obj.name += "_";
 					break;
@@ -761,7 +761,7 @@ public class Player0 : MonoBehaviour {
 					GameObject p6=this.getLevelObj("p6");
 					// p6 hides after 0.5 s only if the player has not died in between.
 					Game0.delay_do (() => {
-					    if (Game0.state == Game0.States.playing) { p6.gameObject.SetActive(false); }
+					    if (Game0.state == Game0.States.playing) { p6.SetActive(false); }
 					}, 0.5f,true);
 					obj.name = "p12_";
 					break;
