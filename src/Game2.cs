@@ -151,8 +151,7 @@ public class Game2 : MonoBehaviour
     public string getDate_str()
     {
         DateTime dt = DateTime.Now;
-        var time = dt.Year.ToString();
-        return  time + dt.Month.ToString("00") + dt.Day.ToString("00");
+        return dt.Year.ToString() + dt.Month.ToString("00") + dt.Day.ToString("00");
     }
     public void setVb_l3(bool b)
     {
@@ -943,7 +942,7 @@ public class Game2 : MonoBehaviour
         {
             player.getLevelObj("man").SetActive(true);
             Transform lau = player.getLevelObj("lau3").transform;
-            var showSaid_b = showSaid(lau,false);
+            showSaid(lau,false);
             delay_do(delegate {
                 player.getLevelObj("lau5").SetActive(true); 
                 InputManager2.lockScreen(0f); 

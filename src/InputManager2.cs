@@ -47,7 +47,7 @@ public class InputManager2 : MonoBehaviour
 		print("screen_w=" + screen_width + ",screen_h=" + screen_height);
 		// Device class is guessed from the aspect ratio: above 1.7 (16:9 is about 1.78) counts as
 		// iphone5, below 1.4 (4:3 is about 1.33) counts as ipad, anything else as ipod.
-		float ratio=(float)screen_width/(float)screen_height;
+		float ratio=(float)screen_width/screen_height;
 		if(ratio>1.7f){
 			isIphone5=true;
 			print("is iphone5:");
@@ -66,7 +66,7 @@ public class InputManager2 : MonoBehaviour
 		// Half of the canvas height, so the bottom buttons sit 80 units above the bottom edge and
 		// the top items 50 units below the top edge.
 		float height = cav.GetComponent<RectTransform>().rect.height / 2;
-		GameObject bts = (GameObject)GameObject.Find("Canvas/playing/bts");
+		GameObject bts = GameObject.Find("Canvas/playing/bts");
 		Transform playingSet = cav.FindChild("playingSet");
 		Transform title = cav.FindChild("title");
 		Transform test=cav.FindChild("tipBt");
@@ -177,7 +177,7 @@ public class InputManager2 : MonoBehaviour
 	{
 		// Converts the remaining step count back to seconds at 0.02 s per step, for example 150
 		// steps gives 3 s.
-		return (float)lockScreen_time * 0.02f;
+		return lockScreen_time * 0.02f;
 	}
 
 		// 点击触发事件

@@ -342,8 +342,7 @@ public class Player2 : MonoBehaviour
 						// another buildup.
 						if(dis_l1  >= 2 &&  Chapter.haveRecord("lau5")){
 							Game2.instance.hideTipBt (false);
-							float x = 0.6f;
-							obj.transform.Translate(x,0,0);
+							obj.transform.Translate(0.6f,0,0);
 							Sound.instance.soundAt(10);
 							GameObject gg = getLevelObj("lau11");
 							if(gg){
@@ -479,7 +478,7 @@ public class Player2 : MonoBehaviour
 				switch (obj.gameObject.name) {
 					case "lau0":
 						Sound.instance.sound_bc(49,false);
-						bool ok = Game2.instance.showSaid(obj.transform);
+						Game2.instance.showSaid(obj.transform);
 						obj.gameObject.name = obj.gameObject.name + "_";
 					break;
 					case "lau1":
@@ -639,7 +638,7 @@ public class Player2 : MonoBehaviour
 				case "lau1":
 					if(!Chapter.haveRecord("lau1")){
 						InputManager2.lockScreen(1000);
-						Transform tr = (Transform)obj.transform;
+						Transform tr = obj.transform;
 						Game2.instance.showSaid(tr);
 						float t0 = Game2.instance.getSaidTime(tr);
 						Transform man = getLevelObj("m0").transform;
@@ -961,8 +960,8 @@ public class Player2 : MonoBehaviour
 	{
 		// points[2] and points[3] come from the third and fourth child transforms collected in
 		// Start, so the hero's child order is part of this contract.
-		Vector2 point1 = (Vector2)points [2].position;
-		Vector2 point2 = (Vector2)points [3].position;
+		Vector2 point1 = points [2].position;
+		Vector2 point2 = points [3].position;
 		int t = type > 0 ? 1 : -1;
 		bool ok1 =  Physics2D.Linecast(new Vector2(point1.x - 0.5f*t,point1.y),point1,1<<LayerMask.NameToLayer("ground"));
 		bool ok2 =   Physics2D.Linecast(new Vector2(point2.x - 0.5f *t,point2.y),point2,1<<LayerMask.NameToLayer("ground"));
@@ -1022,8 +1021,8 @@ public class Player2 : MonoBehaviour
 	/// </summary>
 	public void moveUp()
 	{
-		Vector2 point1 = (Vector2)points [0].position;
-		Vector2 point2 = (Vector2)points [1].position;
+		Vector2 point1 = points [0].position;
+		Vector2 point2 = points [1].position;
 		bool ok1 =  Physics2D.Linecast(new Vector2(point1.x,point1.y+0.5f),point1,1<<LayerMask.NameToLayer("ground"));
 		bool ok2 =   Physics2D.Linecast(new Vector2(point2.x,point2.y+0.5f),point2,1<<LayerMask.NameToLayer("ground"));
 		if (ok1 == true || ok2 == true || canJump == true)

@@ -103,8 +103,7 @@ public class Prop2 : MonoBehaviour {
             return;
         }
 
-        int levelNo = Game2.levelNo;
-        switch (levelNo)
+        switch (Game2.levelNo)
         {
             case 3:
                 switch (obj.gameObject.name)
