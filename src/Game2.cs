@@ -714,16 +714,16 @@ public class Game2 : MonoBehaviour
     public void smile(float de_time=0)
     {
         // The int overload of Random.Range excludes the maximum, so this picks 46 or 47.
-        int b = UnityEngine.Random.Range(46, 48);
+        int sound_index = UnityEngine.Random.Range(46, 48);
         if (de_time!=0)
         {
             delay_do(delegate
             {
-                Sound.instance.soundAt(b, 0.5f, 1);
+                Sound.instance.soundAt(sound_index, 0.5f, 1);
             }, de_time - 1);
         }
         else
-            Sound.instance.soundAt(b, 0.5f, 1);
+            Sound.instance.soundAt(sound_index, 0.5f, 1);
     }
     public float getSaidTime(Transform lau_par, int len = -1)
     {
@@ -856,8 +856,8 @@ public class Game2 : MonoBehaviour
         // visibility actually changes.
         if (playerBts.activeSelf == b)
             return;
-        var bts = playerBts.transform.childCount;
-        for (int i = 0; i < bts; i++)
+        var count = playerBts.transform.childCount;
+        for (int i = 0; i < count; i++)
         {
             Transform bt = playerBts.transform.GetChild(i);
             bt.GetComponent<Buttonlistener2>().init();

@@ -69,11 +69,11 @@ public class InputManager2 : MonoBehaviour
 		GameObject bts = GameObject.Find("Canvas/playing/bts");
 		Transform playingSet = cav.FindChild("playingSet");
 		Transform title = cav.FindChild("title");
-		Transform test=cav.FindChild("tipBt");
+		Transform tipBt=cav.FindChild("tipBt");
 		bts.transform.localPosition = new Vector2(0, -height + 80);
 		playingSet.localPosition = new Vector3(playingSet.localPosition.x, height - 50);
 		title.localPosition = new Vector3(title.localPosition.x, height - 50);
-		test.localPosition=new Vector3(test.localPosition.x,height-50);
+		tipBt.localPosition=new Vector3(tipBt.localPosition.x,height-50);
 
 	}
 	public static void setLayerMask(string name)
@@ -223,12 +223,12 @@ public class InputManager2 : MonoBehaviour
 				{
 					// The button name is the chapter index, which is safe to parse because only
 					// "0" to "3" reach this case.
-					int level0 = int.Parse (obj.name);
-					int ll = Chapter.getLevelNob (level0);
-					if (ll == 1) {
-						StartCoroutine(Game.LoadSceneAsync ("Game" + (level0 + 1), 0));
+					int chapter = int.Parse (obj.name);
+					int levelNob = Chapter.getLevelNob (chapter);
+					if (levelNob == 1) {
+						StartCoroutine(Game.LoadSceneAsync ("Game" + (chapter + 1), 0));
 					} else {
-						Chapter.selectChapter = level0;
+						Chapter.selectChapter = chapter;
 						StartCoroutine(Game.LoadSceneAsync ("Chapter", 0));
 					}
 					obj.gameObject.SetActive (false);

@@ -45,20 +45,20 @@ public class Player2 : MonoBehaviour
 
 	private void endAn()
 	{
-		float speed = 2.0f;
+		float dur = 2.0f;
 		Transform tr = getLevelObj("lines").transform;
 		tr.gameObject.SetActive(true);
 		tr.GetChild (7).gameObject.SetActive (false);
 		for(int i = 0 ;i < 9 ; i ++){
 			Transform tri = tr.GetChild(i);
-			tri.DOMoveY (2, speed);
-			tri.DORotate (new Vector3(0,0,0), speed);
+			tri.DOMoveY (2, dur);
+			tri.DORotate (new Vector3(0,0,0), dur);
 		}
 	
 		for(int i = 9 ;i < tr.childCount ; i ++){
 			Transform tri = tr.GetChild(i);
-			tri.DOMoveY (-2, speed);
-			tri.DORotate (new Vector3(0,0,0), speed);
+			tri.DOMoveY (-2, dur);
+			tri.DORotate (new Vector3(0,0,0), dur);
 		}
 	}
 
@@ -292,8 +292,8 @@ public class Player2 : MonoBehaviour
 
 	public void g3Down_l5()
 	{
-		GameObject game3 = getLevelObj("g3");
-		game3.SetActive (false);
+		GameObject g3 = getLevelObj("g3");
+		g3.SetActive (false);
 		Sound.instance.soundAt(34);
 	}
 
@@ -374,9 +374,9 @@ public class Player2 : MonoBehaviour
 						obj.gameObject.GetComponent<SpriteRenderer>().enabled = true;
 						// Counts deaths on the door and floor spikes across sessions in
 						// PlayerPrefs. Level 2's "p5" trigger checks this count against 5.
-						int num = PlayerPrefs.GetInt("p1Die_l2",0);
-						num = num + 1;
-						PlayerPrefs.SetInt("p1Die_l2",num);
+						int die_no = PlayerPrefs.GetInt("p1Die_l2",0);
+						die_no = die_no + 1;
+						PlayerPrefs.SetInt("p1Die_l2",die_no);
 						break;
 					case "g4":
 						// Stops the running tweens on g4 and p3 so they freeze where they are at
@@ -615,9 +615,9 @@ public class Player2 : MonoBehaviour
 				case "p5":  // isSencond success
 					// The reward needs five or more deaths on the level 2 door or spikes, a count
 					// stored across sessions, unless in test mode.
-					int num = PlayerPrefs.GetInt("p1Die_l2",0);
+					int die_no = PlayerPrefs.GetInt("p1Die_l2",0);
 					int die = 5;
-					if(num >= die || Game.test){
+					if(die_no >= die || Game.test){
 						Transform tr_pic = getLevelObj("pic").transform;
 						Transform tr_yun = tr_pic.FindChild("lau5");
 
@@ -772,9 +772,9 @@ public class Player2 : MonoBehaviour
 								// one-second wait.
 								if(Game2.state != Game2.States.end){
 									Transform tr = this.getLevelObj("lau2").transform;
-									bool aa = Game2.instance.showSaid(tr);
+									bool shown = Game2.instance.showSaid(tr);
 
-									float t0 = aa ? Game2.instance.getSaidTime(tr):0;
+									float t0 = shown ? Game2.instance.getSaidTime(tr):0;
 									Game2.delay_do(()=>{
 										this.setCowShow_l4(3);
 										Sound.instance.soundAt(16);
@@ -930,11 +930,11 @@ public class Player2 : MonoBehaviour
 						break;
 					case "p1":
 					{
-						GameObject man = getLevelObj(("box"));
-						man.SetActive(true);
-						man.transform.DOMoveY(0,2).OnComplete(()=>{
+						GameObject box = getLevelObj("box");
+						box.SetActive(true);
+						box.transform.DOMoveY(0,2).OnComplete(()=>{
 							getLevelObj("str").SetActive(true);
-								man.GetComponent<BoxCollider2D>().enabled = true;
+								box.GetComponent<BoxCollider2D>().enabled = true;
 						});
 						obj.gameObject.name = "p1_";
 						InputManager2.lockScreen(2);
@@ -963,10 +963,10 @@ public class Player2 : MonoBehaviour
 		Vector2 point1 = points [2].position;
 		Vector2 point2 = points [3].position;
 		int t = type > 0 ? 1 : -1;
-		bool ok1 =  Physics2D.Linecast(new Vector2(point1.x - 0.5f*t,point1.y),point1,1<<LayerMask.NameToLayer("ground"));
-		bool ok2 =   Physics2D.Linecast(new Vector2(point2.x - 0.5f *t,point2.y),point2,1<<LayerMask.NameToLayer("ground"));
+		bool hit1 =  Physics2D.Linecast(new Vector2(point1.x - 0.5f*t,point1.y),point1,1<<LayerMask.NameToLayer("ground"));
+		bool hit2 =   Physics2D.Linecast(new Vector2(point2.x - 0.5f *t,point2.y),point2,1<<LayerMask.NameToLayer("ground"));
 
-		if (ok1 == true || ok2 == true) {
+		if (hit1 == true || hit2 == true) {
 			return false;
 		} else {
 			return true;
