@@ -109,7 +109,7 @@ public class Game2 : MonoBehaviour
     }
     void setSound()
     {
-        var b = PlayerPrefs.GetInt("sound") == 0 ? true : false;
+        var b = PlayerPrefs.GetInt("sound") == 0;
         cav.transform.FindChild("playingSet/sound").GetChild(0).gameObject.SetActive(b);
     }
     void testMode()
@@ -191,7 +191,7 @@ public class Game2 : MonoBehaviour
                     {
                         Transform m1 = level.transform.FindChild("m1");
                         m1.gameObject.SetActive(true);
-                        m1.transform.DOMoveX(10, 2).SetRelative().SetLoops(1000, LoopType.Yoyo);
+                        m1.DOMoveX(10, 2).SetRelative().SetLoops(1000, LoopType.Yoyo);
                         Debug.Log("show m1");
                     }
                 }
@@ -212,7 +212,7 @@ public class Game2 : MonoBehaviour
                 else
                 {
                     level.transform.FindChild("lau1").gameObject.SetActive(true);
-                    Transform bc = player.gameObject.transform.FindChild("point");
+                    Transform bc = player.transform.FindChild("point");
                     if (bc)
                         Destroy(bc.gameObject);
                 }
@@ -300,7 +300,7 @@ public class Game2 : MonoBehaviour
         GameObject old_level = GameObject.Find("level");
         if (old_level!=null)
         {
-            DestroyImmediate(old_level.gameObject);
+            DestroyImmediate(old_level);
         }
         GameObject temp_l = Resources.Load("level"+ level + "_2") as GameObject;
         if (temp_l == null)

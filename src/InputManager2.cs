@@ -90,7 +90,7 @@ public class InputManager2 : MonoBehaviour
 			return;
 		}
 		// isLock is cleared only here, once the countdown has reached zero.
-		if (isLock == true) {
+		if (isLock) {
 			isLock = false;
 		}
 		getTouch ();
@@ -195,7 +195,7 @@ public class InputManager2 : MonoBehaviour
 				break;
 			case "sound":
 				GameObject line_bt = obj.transform.GetChild (0).gameObject;
-				if (line_bt.activeSelf == false) {
+				if (!line_bt.activeSelf) {
 					line_bt.SetActive (true);
 					Sound.instance.stopAllSound ();
 				} else {

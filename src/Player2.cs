@@ -124,8 +124,8 @@ public class Player2 : MonoBehaviour
 	private void backTimeGo_l1(GameObject man,float x,float y)
 	{
 		Transform p2 = getLevelObj("p1").transform.GetChild(2);
-		p2.transform.DOScaleY(1,0.5f).OnComplete(()=>{
-			p2.transform.DOScaleY(1.5f,1.5f).SetEase(Ease.OutElastic);
+		p2.DOScaleY(1,0.5f).OnComplete(()=>{
+			p2.DOScaleY(1.5f,1.5f).SetEase(Ease.OutElastic);
 			man.GetComponent<Rigidbody2D>().velocity = new Vector2(x,y);
 			Sound.instance.soundAt(9);
 		});
@@ -841,7 +841,7 @@ public class Player2 : MonoBehaviour
 			case 5:
 				switch (obj.name) {
 					case "pig":
-						if(obj.GetComponent<SpriteRenderer>().enabled == false){
+						if(!obj.GetComponent<SpriteRenderer>().enabled){
 							GameObject lau4 = getLevelObj("lau4");
 							if(lau4 != null){
 								Game2.instance.showSaid(lau4.transform);
@@ -966,7 +966,7 @@ public class Player2 : MonoBehaviour
 		bool hit1 =  Physics2D.Linecast(new Vector2(point1.x - 0.5f*t,point1.y),point1,1<<LayerMask.NameToLayer("ground"));
 		bool hit2 =   Physics2D.Linecast(new Vector2(point2.x - 0.5f *t,point2.y),point2,1<<LayerMask.NameToLayer("ground"));
 
-		if (hit1 == true || hit2 == true) {
+		if (hit1 || hit2) {
 			return false;
 		} else {
 			return true;
@@ -996,7 +996,7 @@ public class Player2 : MonoBehaviour
 		if (scale != type) {
 			this.transform.localScale = new Vector2(type,this.transform.localScale.y);	
 		}
-		if(haveSpace(type) == false){
+		if(!haveSpace(type)){
 			return ;
 		}
 		// Distance is frame-rate independent: walk_speed units per second times deltaTime, signed
@@ -1025,7 +1025,7 @@ public class Player2 : MonoBehaviour
 		Vector2 point2 = points [1].position;
 		bool ok1 =  Physics2D.Linecast(new Vector2(point1.x,point1.y+0.5f),point1,1<<LayerMask.NameToLayer("ground"));
 		bool ok2 =   Physics2D.Linecast(new Vector2(point2.x,point2.y+0.5f),point2,1<<LayerMask.NameToLayer("ground"));
-		if (ok1 == true || ok2 == true || canJump == true)
+		if (ok1 || ok2 || canJump)
 		{
 			Game2.instance.playerAni("jump");
 			// Vertical speed is multiplied by playerDir, so a playerDir of -1 launches the hero
