@@ -1,5 +1,3 @@
-using System.Runtime;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -10,15 +8,15 @@ public class Buttonlistener2 : MonoBehaviour
 {
 	private void Start()
 	{
-		EventTriggerListener.Get(base.gameObject).onDown += new EventTriggerListener.VoidDelegate(this.OnClickDown);
-		EventTriggerListener.Get(base.gameObject).onUp += new EventTriggerListener.VoidDelegate(this.OnClickUp);
-		EventTriggerListener.Get(base.gameObject).onEnter += new EventTriggerListener.VoidDelegate(this.OnInto);
-		EventTriggerListener.Get(base.gameObject).onExit += new EventTriggerListener.VoidDelegate(this.OnOut);
+		EventTriggerListener.Get(gameObject).onDown += OnClickDown;
+		EventTriggerListener.Get(gameObject).onUp += OnClickUp;
+		EventTriggerListener.Get(gameObject).onEnter += OnInto;
+		EventTriggerListener.Get(gameObject).onExit += OnOut;
 	}
 
 	public void init()
 	{
-		this.type = -1;
+		type = -1;
 	}
 
 	private void FixedUpdate()
@@ -28,30 +26,30 @@ public class Buttonlistener2 : MonoBehaviour
 			return;
 		}
 		// A value of -1 means not held. While held, the action repeats every physics step.
-		if (this.type > -1)
+		if (type > -1)
 		{
-			this.pressDo();
+			pressDo();
 		}
 	}
 
 	private void OnClickDown(GameObject go)
 	{
-		this.type = int.Parse(base.gameObject.name);
+		type = int.Parse(gameObject.name);
 	}
 
 	private void OnInto(GameObject obj)
 	{
-		this.type = int.Parse(base.gameObject.name);
+		type = int.Parse(gameObject.name);
 	}
 
 	private void OnOut(GameObject obj)
 	{
-		this.type = -1;
+		type = -1;
 	}
 
 	public void OnClickUp(GameObject go)
 	{
-		this.type = -1;
+		type = -1;
 		if (Game2.levelNo == 1)
 		{
 			Game2.instance.player.dis_l1 = 0f;
@@ -60,7 +58,7 @@ public class Buttonlistener2 : MonoBehaviour
 
 	private void pressDo()
 	{
-		switch (this.type)
+		switch (type)
 		{
 		case 0:
 			if (Game2.state != Game2.States.playing)
