@@ -71,8 +71,7 @@ public class Buttonlistener3 : MonoBehaviour
                 Game3.instance.player.walk(-1);
                 break;
             case 1:
-                int levelNo = Game3.levelNo;
-                if (levelNo == 1)
+                if (Game3.levelNo == 1)
                 {
                     Game3.instance.player.dis_l1 += 0.04f;
                 }

@@ -123,8 +123,7 @@ public class Game3 : MonoBehaviour
         {
             print("load resources err:level" + level);
         }
-        GameObject level_new;
-        level_new = Instantiate(clone);
+        GameObject level_new = Instantiate(clone);
         level_new.name = "level";
         level_obj = level_new;
         levelAn(level_new);
@@ -745,8 +744,7 @@ public class Game3 : MonoBehaviour
     {
         DateTime d = DateTime.Now;
         string year_s = d.Year+"";
-        string s = year_s + d.Month.ToString("00") + d.Day.ToString("00");
-        return s;
+        return year_s + d.Month.ToString("00") + d.Day.ToString("00");
     }
 
     public void showAndDie(GameObject obj)

@@ -41,7 +41,7 @@ public class InputManager3 : MonoBehaviour{
 		print("screen_w="+screen_width+",screen_h="+screen_height);
 		// Picks one aspect class. For example, 1136/640 ≈ 1.78 sets isIphone5, 1024/768 ≈ 1.33
 		// sets isIpad, and 960/640 = 1.5 falls through to isIpod.
-		float r = (float)screen_width / (float)screen_height;//1.5
+		float r = (float)screen_width / screen_height;//1.5
 		if (r > 1.7f) {
 			isIphone5 = true;
 			print("is iphone5:");
@@ -142,14 +142,12 @@ public class InputManager3 : MonoBehaviour{
 		}
 		switch(obj.name){
 		case "bt_l1":{
-			bool ok=Chapter.haveRecord("lau4");
-			if(ok && Input.touchCount==1){
+			if(Chapter.haveRecord("lau4") && Input.touchCount==1){
 					if (Input.GetTouch(0).phase == TouchPhase.Moved) {
 						Transform g0=Game3.instance.player.getLevelObj("g0").transform;
 						Transform g1=Game3.instance.player.getLevelObj("g1").transform;
 						Transform wt=Game3.instance.player.getLevelObj("water").transform;
-						Vector2 v=Input.GetTouch(0).deltaPosition;
-						float dx=v.x;
+						float dx=Input.GetTouch(0).deltaPosition.x;
 						// Deltas under 2 px are ignored. The water is sized from the current gap:
 						// a gap of 2.6 gives an x scale of 1 and a y scale of about 2.58. It is
 						// centred between g0 and g1 before g0 moves.

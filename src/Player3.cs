@@ -984,7 +984,7 @@ public class Player3 : MonoBehaviour
                         obj.gameObject.name += "_";
                         break;
                     case "lau4":
-                        bool b3 = Game3.instance.showSaid(obj.transform);
+                        Game3.instance.showSaid(obj.transform);
                         Sound.instance.sound_bc(66, false);
                         obj.gameObject.name += "_";
                         break;
@@ -996,8 +996,7 @@ public class Player3 : MonoBehaviour
                     case "tex1":
                         // The text toggles only when the player hits the sign while moving
                         // vertically faster than 0.2. A standing touch leaves it unchanged.
-                        float my = Mathf.Abs(GetComponent<Rigidbody2D>().velocity.y);
-                        if (my > 0.2f)
+                        if (Mathf.Abs(GetComponent<Rigidbody2D>().velocity.y) > 0.2f)
                         {
                             TextMesh tsm = obj.GetComponent<TextMesh>();
                             // Toggles the text between two fixed strings. The "tor" case later
@@ -1031,8 +1030,7 @@ public class Player3 : MonoBehaviour
                             // The "tor" death without dialogue depends on the current text of
                             // "tex1" set by the toggling above. With the other value the player
                             // survives.
-                            string tm = getLevelObj("tex1").GetComponent<TextMesh>().text;
-                            if (tm == "八")
+                            if (getLevelObj("tex1").GetComponent<TextMesh>().text == "八")
                             {
                                 obj.GetComponent<SpriteRenderer>().enabled = true;
                                 Game3.delay_do(() =>
@@ -1072,7 +1070,7 @@ public class Player3 : MonoBehaviour
                 {
                     case "lau9":
                         {
-                           bool b4 = Game3.instance.showSaid(obj.transform);
+                           Game3.instance.showSaid(obj.transform);
                             
                            obj.gameObject.name += "_";
                         }
@@ -1250,8 +1248,7 @@ public class Player3 : MonoBehaviour
 
         // The cast truncates toward zero. The facing test assumes localScale.x is exactly 1 or -1,
         // which is the only value written below.
-        int tr = (int)transform.localScale.x;
-        if (tr != type)
+        if ((int)transform.localScale.x != type)
         {
             // Flips facing before the space check, so pressing toward a wall still turns the
             // sprite even when no movement follows.
