@@ -115,7 +115,7 @@ public class Game3 : MonoBehaviour
         // this same frame, and a later Find must not return the old one.
         if (GameObject.Find("level"))
         {
-            DestroyImmediate(GameObject.Find("level").gameObject);
+            DestroyImmediate(GameObject.Find("level"));
         }
         GameObject clone = Resources.Load(getLevelName(level)) as GameObject;
         // A missing prefab is only logged; Instantiate just below still receives null.
@@ -914,8 +914,8 @@ public class Game3 : MonoBehaviour
 
     public void setRateSign(bool b = true)
     {
-        Transform t1 = cav.transform.FindChild("end/rate").transform;
-        Transform t2 = cav.transform.FindChild("end/rate1").transform;
+        Transform t1 = cav.transform.FindChild("end/rate");
+        Transform t2 = cav.transform.FindChild("end/rate1");
         if (b)
         {
             t1.gameObject.SetActive(true);

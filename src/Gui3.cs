@@ -129,8 +129,7 @@ public class Gui3 : MonoBehaviour {
 	}
 
 	public void buttonDown(Transform button){
-		Vector3 scale = button.transform.localScale;
-		button.transform.localScale = scale * 0.8f;
+		button.localScale = button.localScale * 0.8f;
 	}
 
 }

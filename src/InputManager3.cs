@@ -182,7 +182,7 @@ public class InputManager3 : MonoBehaviour{
 			break;}
 		case "tipMan":{
 			Time.timeScale=1;
-			obj.gameObject.SetActive(false);
+			obj.SetActive(false);
 			break;}
 		case "sound":{
 			GameObject x=obj.transform.GetChild(0).gameObject;
@@ -219,12 +219,12 @@ public class InputManager3 : MonoBehaviour{
 				Chapter.selectChapter=i;
 				StartCoroutine(Game.LoadSceneAsync("Chapter",0));
 			}
-			obj.gameObject.SetActive(false);
+			obj.SetActive(false);
 			Sound.instance.soundAt(60,0.5f,0,true);
 			lockScreen(10f);
 			break;}
 		case "tipBc":{
-			Game3.instance.showTips(obj.gameObject);
+			Game3.instance.showTips(obj);
 			break;}
 		case "ad":{
 			// The ad plays only when the button is fully opaque, but the button is hidden either
@@ -347,7 +347,7 @@ public class InputManager3 : MonoBehaviour{
 		case "rate1":{
 			Gui3.instance.hideEndInfo(false);
 			Game3.delay_do(()=>{
-				obj.gameObject.SetActive(false);
+				obj.SetActive(false);
 				Game3.instance.showWin();
 			},1);
 			lockScreen(1f);
@@ -417,7 +417,7 @@ public class InputManager3 : MonoBehaviour{
 			break;}
 		case "help":{
 			SceneManager.LoadSceneAsync("Tips");
-			obj.gameObject.SetActive(false);
+			obj.SetActive(false);
 			lockScreen(1);
 			break;}
 		}

@@ -34,9 +34,9 @@ public class Player3 : MonoBehaviour
         }
         // Fills points from the children in order. A fifth child would index past the four-slot
         // array and throw, so the player must keep at most four children before Start runs.
-        for (int i =0; i < this.transform.childCount; i++)
+        for (int i =0; i < transform.childCount; i++)
         {
-            points[i] = this.transform.GetChild(i);
+            points[i] = transform.GetChild(i);
         }
     }
 
@@ -98,9 +98,9 @@ public class Player3 : MonoBehaviour
         Transform tr = getLevelObj("p1").transform.GetChild(2);
         // The launch velocity is applied only after the squash finishes. With the default y = 20,
         // the man is flung straight up.
-        tr.transform.DOScaleY(0.4f, 0.5f).OnComplete(() =>
+        tr.DOScaleY(0.4f, 0.5f).OnComplete(() =>
         {
-            tr.transform.DOScaleY(2, 2).SetEase(Ease.OutElastic);
+            tr.DOScaleY(2, 2).SetEase(Ease.OutElastic);
             man.GetComponent<Rigidbody2D>().velocity = new Vector2(x,y);
             
             Sound.instance.soundAt(9, 0.5f, 0, true);
@@ -277,7 +277,7 @@ public class Player3 : MonoBehaviour
             man.transform.DORotate(new Vector3(0, 0, -40), 0.3f).OnComplete(()=>
             {
                 Transform arrow = man.transform.GetChild(0);
-                arrow.DOMove(gameObject.transform.position,0.1f).OnComplete(()=>
+                arrow.DOMove(transform.position,0.1f).OnComplete(()=>
                 {
                     // The arrow is reparented to the player and stretched, so it stays stuck to
                     // the player.

@@ -104,7 +104,7 @@ public class Prop3 : MonoBehaviour {
                         // tween completes.
                         transform.DOScale(Vector3.zero, 1).OnComplete(() =>
             {
-                Destroy(transform.gameObject);
+                Destroy(gameObject);
             });
 
                         Sound.instance.soundAt(9, 0.5f);
