@@ -628,9 +628,9 @@ public class Game3 : MonoBehaviour
 
     void setSound()
     {
-        // A stored sound value of 0 (the default) means sound is on.
-        bool isSoundOn = PlayerPrefs.GetInt("sound") == 0? true : false;
-        cav.transform.FindChild("playingSet/sound").GetChild(0).gameObject.SetActive(isSoundOn);
+        // A stored sound value of 0 means muted; the child (the mute sign) is shown then.
+        bool soundOff = PlayerPrefs.GetInt("sound") == 0;
+        cav.transform.FindChild("playingSet/sound").GetChild(0).gameObject.SetActive(soundOff);
     }
 
     string getLevelName(int no)
@@ -940,13 +940,13 @@ public class Game3 : MonoBehaviour
     #endregion
     public void doInput_l2()
     {
-        string input_str = level_obj.transform.FindChild("Canvas/Input1").GetComponent<InputField>().text;
-        string input_str2 = level_obj.transform.FindChild("Canvas/Input0").GetComponent<InputField>().text;
+        string input1_str = level_obj.transform.FindChild("Canvas/Input1").GetComponent<InputField>().text;
+        string input0_str = level_obj.transform.FindChild("Canvas/Input0").GetComponent<InputField>().text;
         // The level-2 answer needs both fields: Input0 must be "等" and Input1 must be "盐" or its
         // traditional form "鹽". Only then is the collider that lets the player pass turned on.
-        if (input_str2 == "等")
+        if (input0_str == "等")
         {
-            if (input_str == "盐" || input_str == "鹽")
+            if (input1_str == "盐" || input1_str == "鹽")
             {
                 player.getLevelObj("tex0").GetComponent<BoxCollider2D>().enabled = true;
             }
@@ -1071,11 +1071,11 @@ public class Game3 : MonoBehaviour
                 {
 
                     Transform bians = player.getLevelObj("Canvas/bians").transform;
-                    bool flag = Chapter.haveRecord("lau0");
+                    bool showBians = Chapter.haveRecord("lau0");
                     for (int i = 0; i < bians.childCount; i++)
                     {
                         GameObject obj = bians.GetChild(i).gameObject;
-                        obj.SetActive(flag);
+                        obj.SetActive(showBians);
                         // Rows are 35 apart starting at local y -138, so child i sits at 35·i −
                         // 138 (i = 4 → 2). removeBian's −35 shift relies on this spacing.
                         obj.transform.localPosition = new Vector2(0,i*35-138);
@@ -1102,10 +1102,10 @@ public class Game3 : MonoBehaviour
                     showTipBt(3);
                 }
                 cav.transform.FindChild("end/reStart").gameObject.SetActive(false);
-                GameObject chapter_bt = level_obj.transform.FindChild("bt_l3").gameObject;
+                GameObject bt_l3 = level_obj.transform.FindChild("bt_l3").gameObject;
                 if (Chapter.haveRecord("lau0"))
                 {
-                    chapter_bt.SetActive(true);
+                    bt_l3.SetActive(true);
                 }
 
                 break;

@@ -185,14 +185,14 @@ public class InputManager3 : MonoBehaviour{
 			obj.SetActive(false);
 			break;}
 		case "sound":{
-			GameObject x=obj.transform.GetChild(0).gameObject;
+			GameObject sign=obj.transform.GetChild(0).gameObject;
 			// An active child marks the muted state, so each tap swaps between muting and
 			// restoring sound.
-			if(!x.activeSelf){
-				x.SetActive(true);
+			if(!sign.activeSelf){
+				sign.SetActive(true);
 				Sound.instance.stopAllSound();
 			}else{
-				x.SetActive(false);
+				sign.SetActive(false);
 				Sound.instance.openSound();
 			}
 			return;}
@@ -212,8 +212,8 @@ public class InputManager3 : MonoBehaviour{
 		// The button name is the chapter index. A result of 1 from getLevelNob loads that
 		// chapter's game scene directly, so "2" loads "Game3".
 		int i=int.Parse(obj.name);
-		int x=Chapter.getLevelNob(i);
-		if(x==1){
+		int nob=Chapter.getLevelNob(i);
+		if(nob==1){
 				StartCoroutine(Game.LoadSceneAsync("Game"+(i+1),0));
 			}else{
 				Chapter.selectChapter=i;

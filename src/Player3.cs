@@ -441,13 +441,13 @@ public class Player3 : MonoBehaviour
                         obj.gameObject.name += "_";
 
                         bool all = true;
-                        GameObject p11 = getLevelObj("p1");
+                        GameObject p1 = getLevelObj("p1");
                         // Checks the first five children of "p1" in order. The win sequence starts
                         // only once every one has its SpriteRenderer enabled, which the cases "0"
                         // to "4" switch on one at a time.
                         for (int i = 0; i < 5; i++)
                         {
-                            if (!p11.transform.GetChild(i).GetComponent<SpriteRenderer>().enabled)
+                            if (!p1.transform.GetChild(i).GetComponent<SpriteRenderer>().enabled)
                             {
                                 all = false;
                                 break;

@@ -32,11 +32,11 @@ public class Prop3 : MonoBehaviour {
                             // screen.
                             InputManager3.lockScreen(1000);
                             Game3.instance.hideTipBt(false);
-                            var Chapter_obj = Game3.instance.level_obj.transform.FindChild("Canvas/bc");
-                            Chapter_obj.gameObject.SetActive(true);
+                            var bc = Game3.instance.level_obj.transform.FindChild("Canvas/bc");
+                            bc.gameObject.SetActive(true);
                             // Dims the screen behind the picture to a black overlay at 30%
                             // opacity.
-                            Chapter_obj.GetComponent<UnityEngine.UI.Image>().color = new Color(0, 0, 0, .3f);
+                            bc.GetComponent<UnityEngine.UI.Image>().color = new Color(0, 0, 0, .3f);
                             // Plays on source 0 with a restart, cutting off any sound already
                             // playing there.
                             Sound.instance.soundAt(46, .8f, 0, true);
@@ -57,7 +57,7 @@ public class Prop3 : MonoBehaviour {
                                     Game3.instance.CancelInvoke("showBug2_l2");
                                     Game3.delay_do(() =>
                                     {
-                                        Chapter_obj.gameObject.SetActive(false);
+                                        bc.gameObject.SetActive(false);
                                         Game3.instance.showWin();
                                     }, 3);
                                 }, 9);
