@@ -27,7 +27,7 @@ public class Buttonlistener3 : MonoBehaviour
 
         // Runs every physics step while a button is held, so movement repeats until release or
         // exit sets type back to -1.
-        if (type >- 1) {
+        if (type > -1) {
             pressDo(type);
         }
     }

@@ -472,7 +472,7 @@ public class Game3 : MonoBehaviour
     {
         if (Application.platform == RuntimePlatform.OSXEditor)
             return;
-        if(Game.showAd == false)
+        if(!Game.showAd)
         {
             return;
         }

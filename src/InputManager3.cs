@@ -256,7 +256,7 @@ public class InputManager3 : MonoBehaviour{
 				},1f);
 				}else{
 					tm.text="别点我";
-					Game3.instance.player.getLevelObj("wood").GetComponent<BoxCollider2D>().enabled=false;;
+					Game3.instance.player.getLevelObj("wood").GetComponent<BoxCollider2D>().enabled=false;
 				}
 
 			break;}

@@ -687,7 +687,7 @@ public class Player3 : MonoBehaviour
                                 arrow.transform.DOMoveX(-12, 5).SetEase(Ease.Linear).OnComplete(() =>
                                 {
                                     
-                                }); ;
+                                });
                             }, Game3.instance.getSaidTime(obj.transform));
                         }
                         obj.name = "lau0_";

@@ -130,11 +130,11 @@ public class Prop3 : MonoBehaviour {
                            transform.DOMoveX(-5.5f, 5).SetEase(Ease.Linear);
                             // Renaming the point stops it from matching again until the opposite
                             // point hands it back, so the two points p0 and p1 take turns.
-                            obj.name=("p1_");
+                            obj.name="p1_";
                             var pla_obj = Game3.instance.player.getLevelObj("p0_");
                             if (pla_obj)
                             {
-                                pla_obj.name=("p0");
+                                pla_obj.name="p0";
                             }
                         }
                         break;
@@ -146,11 +146,11 @@ public class Prop3 : MonoBehaviour {
                             transform.localScale = new Vector2(-scay, scay);
                             transform.DOKill();
                              transform.DOMoveX(8.5f, 5).SetEase(Ease.Linear);
-                            obj.name=("p0_");
+                            obj.name="p0_";
                             var pla_obj = Game3.instance.player.getLevelObj("p1_");
                             if (pla_obj)
                             {
-                                pla_obj.name=("p1");
+                                pla_obj.name="p1";
                             }
                         }
                         break;
