@@ -35,8 +35,7 @@ public class Bullet4 : MonoBehaviour
 			UnityEngine.Object.Destroy(base.gameObject);
 			break;
 		}
-		int levelNo = Game4.instance.levelNo;
-		switch (levelNo)
+		switch (Game4.instance.levelNo)
 		{
 		case 0:
 			switch (obj.gameObject.name)
@@ -50,8 +49,7 @@ public class Bullet4 : MonoBehaviour
 				break;
 			case "p2_1":
 			{
-				Rigidbody2D rigidbody2D = obj.gameObject.AddComponent<Rigidbody2D>();
-				rigidbody2D.gravityScale = 3f;
+				obj.gameObject.AddComponent<Rigidbody2D>().gravityScale = 3f;
 				UnityEngine.Object.Destroy(base.gameObject);
 				break;
 			}
@@ -156,8 +154,7 @@ public class Bullet4 : MonoBehaviour
 					UnityEngine.Object.Destroy(base.gameObject);
 				}, 4f, true);
 				base.gameObject.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
-				GameObject gameObject = obj.gameObject;
-				gameObject.name += "_";
+				obj.gameObject.name += "_";
 				break;
 			}
 			}
@@ -199,8 +196,7 @@ public class Bullet4 : MonoBehaviour
 			Game4.instance.showSaid(obj.transform, false);
 			obj.gameObject.GetComponent<BoxCollider2D>().enabled = false;
 		}
-		int levelNo = Game4.instance.levelNo;
-		switch (levelNo)
+		switch (Game4.instance.levelNo)
 		{
 		case 0:
 			switch (obj.gameObject.name)
@@ -215,16 +211,14 @@ public class Bullet4 : MonoBehaviour
 				// 00, 01, 02. FindChild returns null if that child is missing.
 				obj.GetComponent<Rigidbody2D>().gravityScale = 2f;
 				obj.name = "obs_";
-				Transform transform = obj.transform.parent.FindChild("01");
-				transform.GetComponents<BoxCollider2D>()[0].enabled = true;
+				obj.transform.parent.FindChild("01").GetComponents<BoxCollider2D>()[0].enabled = true;
 				break;
 			}
 			case "01":
 			{
 				obj.GetComponent<Rigidbody2D>().gravityScale = 2f;
 				obj.name = "obs_";
-				Transform transform2 = obj.transform.parent.FindChild("02");
-				transform2.GetComponents<BoxCollider2D>()[0].enabled = true;
+				obj.transform.parent.FindChild("02").GetComponents<BoxCollider2D>()[0].enabled = true;
 				break;
 			}
 			case "02":
@@ -322,8 +316,7 @@ public class Bullet4 : MonoBehaviour
 				UnityEngine.Object.Destroy(obj.gameObject);
 				// The rename applies before the deferred destroy, so another trigger in this frame
 				// no longer matches "p01".
-				Collider2D collider2D = obj;
-				collider2D.name += "_";
+				obj.name += "_";
 				break;
 			}
 			case "p2":

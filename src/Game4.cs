@@ -430,7 +430,7 @@ public class Game4 : MonoBehaviour
         // The prefab path is "tips4/<levelNo>_<tip index>", so level 2 with tip 1 loads
         // "tips4/2_1".
         GameObject tip_fab = Resources.Load("tips4/" + levelNo + "_" + tip_index) as GameObject;
-        var help_obj = Instantiate(tip_fab) as GameObject;
+        var help_obj = Instantiate(tip_fab);
         help_obj.name = "tipBc";
         help_obj.transform.SetParent(cav);
         help_obj.GetComponent<Button>().onClick.AddListener(() =>
@@ -471,7 +471,7 @@ public class Game4 : MonoBehaviour
     public void drop(Vector2 pt, float sca = 1, bool isSound = true,int type = 0)
     {
         GameObject drop_fab = Resources.Load("drop") as GameObject;
-        var m_obj = Instantiate(drop_fab) as GameObject;
+        var m_obj = Instantiate(drop_fab);
         var drop = m_obj.transform;
         drop.position = pt;
         if (type == 0)
@@ -651,7 +651,7 @@ public class Game4 : MonoBehaviour
             int y = Random.Range(5, 10);
             GameObject point_fab = Resources.Load("point") as GameObject;
             point_fab.GetComponent<Renderer>().material.color = new Color(0, 0, 0, Random.Range(0, 1.0f));
-            GameObject point = GameObject.Instantiate(point_fab, new Vector3(x, y, -1), Quaternion.Euler(0, 0, 0)) as GameObject;
+            GameObject point = GameObject.Instantiate(point_fab, new Vector3(x, y, -1), Quaternion.Euler(0, 0, 0));
             point.transform.DOMoveY(-20, 5).SetRelative().SetEase(Ease.Linear).SetLoops(10000000);
         }
     }
@@ -735,7 +735,6 @@ public class Game4 : MonoBehaviour
             Sound.instance.soundAt(59, 0.5f, 1);
         }, 2);
         float sca = 1;
-        float time = 0;
         float inSize = 0.3f;
         float sca_inv = 0.1f;
         while (true)
@@ -781,8 +780,6 @@ public class Game4 : MonoBehaviour
             // ending sequence starts once.
             if (getBulletNo() >= 50)
             {
-                float pig_sca = pipe.localScale.x;
-
                 Sound.instance.soundAt(32, 0.5f, 1);
                 pipe.DOScaleX(8, 2).SetEase(Ease.OutElastic).OnComplete(() =>
                 {
@@ -807,7 +804,7 @@ public class Game4 : MonoBehaviour
                                 var man1 = level_obj.transform.FindChild("m9");
                                 man1.gameObject.SetActive(true);
                                 var said1 = level_obj.transform.FindChild("lau5");
-                                bool show = showSaid(said1,false);
+                                showSaid(said1,false);
                                 float said_time = getSaidTime(said1);
                                 delay_do(() =>
                                 {
@@ -1207,7 +1204,7 @@ public class Game4 : MonoBehaviour
         Color rec_col = rec.GetComponent<SpriteRenderer>().color;
         GameObject bullet_fab = Resources.Load("bullet1") as GameObject;
 
-        GameObject bullet = Instantiate(bullet_fab) as GameObject;
+        GameObject bullet = Instantiate(bullet_fab);
 
 
         bullet.name = "b1";
@@ -1221,9 +1218,9 @@ public class Game4 : MonoBehaviour
 
     void move_ang(GameObject obj, float speed, float ang)
     {
-        // Degrees are converted to radians: 0.017453292 is π/180.
-        float ang_cos = Mathf.Cos(ang * 0.017453292f);
-        float ang_sin = Mathf.Sin(ang * 0.017453292f);
+        // Degrees are converted to radians.
+        float ang_cos = Mathf.Cos(ang * Mathf.Deg2Rad);
+        float ang_sin = Mathf.Sin(ang * Mathf.Deg2Rad);
         obj.GetComponent<Rigidbody2D>().velocity = new Vector2(speed * ang_cos, speed * ang_sin);
     }
 
@@ -1324,7 +1321,6 @@ public class Game4 : MonoBehaviour
     void shoot_l5_()
     {
         var p1 = level_obj.transform.FindChild("p1");
-        float z = p1.eulerAngles.z;
         GameObject prop = Instantiate(Resources.Load("prop5/coin")) as GameObject;
         prop.transform.position = p1.position;
         prop.name = "coin";
@@ -1653,7 +1649,6 @@ public class Game4 : MonoBehaviour
             InvokeRepeating("shoot_l8", 0, 4);
         }
         player.transform.eulerAngles = new Vector3(0, 0, a);
-        ArrayList lau_arr = null;
         if(!Chapter.haveRecord("lau1")){
             instance.showSaid(level_obj.transform.FindChild("lau1"));
         }
@@ -1845,7 +1840,7 @@ public class Game4 : MonoBehaviour
         int no = Random.Range(0, 2);   
         no = 0;
         GameObject cloud_fab = Resources.Load("cloud" + no) as GameObject;
-        GameObject cloud = GameObject.Instantiate(cloud_fab) as GameObject;
+        GameObject cloud = GameObject.Instantiate(cloud_fab);
         int cloud_x = Random.Range(-6, 6);
         int cloud_y = Random.Range(10, 15);
         float cloud_sca = Random.Range(0.5f, 1f);
@@ -2703,7 +2698,7 @@ public class Game4 : MonoBehaviour
             return;
         }
         GameObject m2_fab = Resources.Load("prop3/m2") as GameObject;
-        GameObject m2 = Instantiate(m2_fab) as GameObject;
+        GameObject m2 = Instantiate(m2_fab);
         m2.name = "m2";
         float x = Random.Range(-InputManager4.xBound, InputManager4.xBound);
         float y = Random.Range(10, 20);
@@ -2818,7 +2813,7 @@ public class Game4 : MonoBehaviour
             return;
         }
         GameObject pig_fab = Resources.Load("m2") as GameObject;
-        GameObject pig_obj = Instantiate(pig_fab) as GameObject;
+        GameObject pig_obj = Instantiate(pig_fab);
         pig_obj.transform.SetParent(player.transform);
         pig_obj.transform.localPosition = new Vector2(0, 1);
         pig_obj.name = "m2";
@@ -2870,15 +2865,13 @@ public class Game4 : MonoBehaviour
         int len = tr.GetChild(0).GetComponent<TextMesh>().text.Length;
         // Each line lasts fade in, plus one tick per character, plus fade out. For example, 10
         // characters at 0.1 s each plus 2 × 0.6 s gives 2.2 s.
-        float time = (len * singleLetterTime) + dialogShowTime * 2;
-        return time;
+        return (len * singleLetterTime) + dialogShowTime * 2;
     }
 
     public void cleanLau()
     {
         Chapter.clearRecord();
-        int no = levelNo;
-        if (no == 0)
+        if (levelNo == 0)
         {
             Transform pig = player.gameObject.transform.FindChild("m2");
             if (pig != null)
@@ -3026,7 +3019,7 @@ public class Game4 : MonoBehaviour
 
                 string sperm_png = "sperm";
                 GameObject bullet_fab = Resources.Load(sperm_png) as GameObject;
-                GameObject obj = (GameObject)Instantiate(bullet_fab);         //子弹
+                GameObject obj = Instantiate(bullet_fab);         //子弹
                 obj.name = "sperm";
                 // The shot spawns 0.5 above the player. Its "sperm" name is what removeBullet
                 // searches for.

@@ -45,7 +45,7 @@ public class InputManager4 : MonoBehaviour
 
         // Height over width, e.g. 1136x640 gives 1.775 (isIphone5) and 1024x768 gives 1.333
         // (isIpad); anything else, landscape included, sets isIpod.
-        var inv = (float)screen_height / (float)screen_width;
+        var inv = (float)screen_height / screen_width;
         print("screen inv=" + inv);
         if (inv > 1.7f)
         {  //iphone5
@@ -89,9 +89,7 @@ public class InputManager4 : MonoBehaviour
     {
 
         // Ticks back to seconds, e.g. 50 ticks give 1 s.
-        var t = lockScreen_time * 0.02f;
-
-        return t;
+        return lockScreen_time * 0.02f;
     }
     void FixedUpdate()
     {
