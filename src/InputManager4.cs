@@ -217,10 +217,10 @@ public class InputManager4 : MonoBehaviour
         if (lockScreen_time>0)
             return;
 
-        // This is the tapped object's own transform, so the cases match obj.name.
-        Transform parent = obj.transform;
+        // The cases match the tapped object's own name.
+        Transform tr = obj.transform;
 
-        switch (parent.name)
+        switch (tr.name)
         {
 
             case "1":
@@ -252,10 +252,10 @@ public class InputManager4 : MonoBehaviour
                 break;
             case "ad":
                 // Only a fully opaque ad button plays the video; it is then hidden.
-                if (parent.GetComponent<Image>().color.a == 1f)
+                if (tr.GetComponent<Image>().color.a == 1f)
                 {
                     Game4.instance.showVideoAd(1);
-                        parent.gameObject.SetActive(false);
+                        tr.gameObject.SetActive(false);
                 }
 
                 break;
@@ -307,7 +307,7 @@ public class InputManager4 : MonoBehaviour
                 Gui4.instance.hideEndInfo(false);
                 setLayerMask("playing");
                 // The rename stops this case matching again on later taps.
-                parent.name="hide_";
+                tr.name="hide_";
                 break;
             case "share":
                 Chapter.showShare();

@@ -665,8 +665,8 @@ public class Player4 : MonoBehaviour {
     {
         // localScale.x carries the facing, 1 or -1, which is the same type value used as the move
         // direction.
-        int tag = (int)transform.localScale.x;
-        if (tag != type)
+        int dir = (int)transform.localScale.x;
+        if (dir != type)
         {
             transform.localScale = new Vector2(type, 1);
         }

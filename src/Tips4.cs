@@ -90,17 +90,17 @@ public class Tips4 : MonoBehaviour
         {
             step = step_inv * 2;
         }
-        var tor_x = tors[0].position.y;
+        var tor_y = tors[0].position.y;
         // Heading up from the bottom is slower (0.25 units per step) with a 3-degree sway; heading
         // down is 1 unit per step with none.
-        if (tor_x <= -9)
+        if (tor_y <= -9)
         {
             tors[3].gameObject.SetActive(true);
             dir = 1;
             step = step_inv / 2;
             ang = 3;
         }
-        else if (tor_x >= 2)
+        else if (tor_y >= 2)
         {
             step = step_inv * 2;
             ang = 0;
