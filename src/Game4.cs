@@ -582,7 +582,7 @@ public class Game4 : MonoBehaviour
         // delay_obj must exist before anything calls delay_do.
         delay_obj = new GameObject();
         delay_obj.name = "delay_obj";
-        tipBt = cav.transform.FindChild("tipBt");
+        tipBt = cav.FindChild("tipBt");
         Gui4.instance.showStart();
         requestinster_de(4);
 
@@ -593,7 +593,7 @@ public class Game4 : MonoBehaviour
     void setSound()
     {
         // A stored 0, or no stored value, means sound is on, and the sound icon child is shown.
-        bool b = PlayerPrefs.GetInt("sound") == 0 ? true : false;
+        bool b = PlayerPrefs.GetInt("sound") == 0;
         cav.FindChild("playingSet/sound").GetChild(0).gameObject.SetActive(b);
     }
 
@@ -611,7 +611,7 @@ public class Game4 : MonoBehaviour
 
     public void hideTitle()
     {
-        var title = cav.transform.FindChild("title");
+        var title = cav.FindChild("title");
         title.gameObject.SetActive(false);
         hideTipBt();
     }
@@ -1262,7 +1262,7 @@ public class Game4 : MonoBehaviour
         GameObject p1 = Instantiate(Resources.Load("prop3/p1")) as GameObject;
         p1.name = "p1";
         p1.transform.position = p0.position;
-        p1.transform.parent = level_obj.transform.FindChild("p1_par").transform;
+        p1.transform.parent = level_obj.transform.FindChild("p1_par");
         move_ang(p1, speed, ang.z);
     }
 
@@ -1604,7 +1604,7 @@ public class Game4 : MonoBehaviour
                         delay_do(() =>
                         {
                             var man = level_obj.transform.FindChild("m0");
-                            man.transform.gameObject.SetActive(true);
+                            man.gameObject.SetActive(true);
                             var lau1 = level_obj.transform.FindChild("lau0");
                             showSaid(lau1);
                             delay_do(() =>
@@ -1680,8 +1680,8 @@ public class Game4 : MonoBehaviour
     public void toEnd_l9_()
     {
         GameObject level = level_obj;
-        level.transform.FindChild("cloud").transform.DOMoveY(0, 4).SetEase(Ease.Linear);
-        level.transform.FindChild("cloud").transform.DOScale(new Vector3(1, 1, 1), 4).SetEase(Ease.Linear);
+        level.transform.FindChild("cloud").DOMoveY(0, 4).SetEase(Ease.Linear);
+        level.transform.FindChild("cloud").DOScale(new Vector3(1, 1, 1), 4).SetEase(Ease.Linear);
         delay_do(() =>
         {
             showSaid(level.transform.FindChild("lau01"));
@@ -1824,7 +1824,7 @@ public class Game4 : MonoBehaviour
         {
             level_obj.transform.FindChild("m0").gameObject.SetActive(false);
             level_obj.transform.FindChild("pig").gameObject.SetActive(false);
-            player.gameObject.transform.FindChild("m2").gameObject.SetActive(true);
+            player.transform.FindChild("m2").gameObject.SetActive(true);
         }, lock_time);
         delay_do(() =>
         {
@@ -2288,8 +2288,8 @@ public class Game4 : MonoBehaviour
                 setBulletNo(0);
                 player.transform.eulerAngles = Vector3.zero;
                 Transform l6_par = level.transform.FindChild("p2_l6");
-                l6_par.transform.position = player.transform.position;
-                l6_par.transform.parent = player.transform;
+                l6_par.position = player.transform.position;
+                l6_par.parent = player.transform;
                 break;
             case 7:
                 setBulletNo(0);
@@ -2414,7 +2414,7 @@ public class Game4 : MonoBehaviour
         // chapter scene.
         PlayerPrefs.SetInt("chapter" + Chapter.selectChapter, 1);
         hideTitle();
-        cav.transform.FindChild("playingSet").gameObject.SetActive(false);
+        cav.FindChild("playingSet").gameObject.SetActive(false);
         Debug.Log("show endPic");
         var endPic = player.getLevelObj("end_pic");
         endPic.SetActive(true);
@@ -2456,11 +2456,11 @@ public class Game4 : MonoBehaviour
         level_obj.transform.FindChild("prop").gameObject.SetActive(false);
         delay_do(() =>
         {
-            var picTr = man.transform.FindChild("pic");
+            var picTr = man.FindChild("pic");
             picTr.DOMoveY(-10, 2).SetEase(Ease.InSine);
             delay_do(() =>
             {
-                Transform p5 = man.transform.FindChild("p5_");
+                Transform p5 = man.FindChild("p5_");
                 p5.localScale = new Vector2(0.5f, 0.8f);
                 p5.DOScaleY(0.5f, 2).SetEase(Ease.OutElastic);
                 Sound.instance.soundAt(47,0.5f);
@@ -2873,7 +2873,7 @@ public class Game4 : MonoBehaviour
         Chapter.clearRecord();
         if (levelNo == 0)
         {
-            Transform pig = player.gameObject.transform.FindChild("m2");
+            Transform pig = player.transform.FindChild("m2");
             if (pig != null)
             {
                 // Level 0 resets the carried entity and ammo after its dialogue records are
@@ -3057,7 +3057,7 @@ public class Game4 : MonoBehaviour
     /// <param name="de_time">De time.缩小子弹</param>
     public void shoot_sp(Transform bullet, Vector3 pt, float time = 2, float de_time = 0)
     {
-        Vector3 pt_1 = getPoint(bullet.transform.position, pt, 15);
+        Vector3 pt_1 = getPoint(bullet.position, pt, 15);
         bullet.DOMove(pt_1, time).SetEase(Ease.Linear).SetDelay(de_time).OnComplete(() =>
         {
             if (bullet != null)

@@ -189,7 +189,7 @@ public class InputManager4 : MonoBehaviour
                 break;
             case "tipMan":
                 Time.timeScale = 1;
-                obj.gameObject.SetActive(false);
+                obj.SetActive(false);
                 break;
             case "sound":
 
@@ -237,7 +237,7 @@ public class InputManager4 : MonoBehaviour
                       StartCoroutine(Game.LoadSceneAsync ("Chapter", 0));
                 }
 
-                obj.gameObject.SetActive(false);
+                obj.SetActive(false);
                 Sound.instance.soundAt(5, 0.5f);
                 lockScreen(10);
                 break;
@@ -338,7 +338,7 @@ public class InputManager4 : MonoBehaviour
                 break;
                 case "help":
                     SceneManager.LoadSceneAsync("Tips4");
-                    obj.gameObject.SetActive(false);
+                    obj.SetActive(false);
                     lockScreen(1f);
                     break;
 

@@ -71,7 +71,7 @@ public class Player4 : MonoBehaviour {
 
                 // g1 becomes solid only when p1_0's x scale is in the closed band 468 to 478, e.g.
                 // 470 passes and 480 does not.
-                if (p1LenOk_l4("p1_0") == true)
+                if (p1LenOk_l4("p1_0"))
                 {
                     getLevelObj("g1").GetComponent<BoxCollider2D>().isTrigger = false;
                 }
@@ -133,7 +133,7 @@ public class Player4 : MonoBehaviour {
         string tag = obj.gameObject.tag;
 
         // Landing is detected only by touching an object tagged "ground" while a jump is flagged.
-        if (isJumping == true && tag == "ground")
+        if (isJumping && tag == "ground")
         {
             Game4.instance.playerAni("r_init");
             isJumping = false;
@@ -359,7 +359,7 @@ public class Player4 : MonoBehaviour {
                         break;
                     case "p3":
                         string mapName = " ";
-                        if (getLevelObj("p4").GetComponent<SpriteRenderer>().enabled == true)
+                        if (getLevelObj("p4").GetComponent<SpriteRenderer>().enabled)
                         {
                             mapName = "lau6";
                         }

@@ -196,7 +196,7 @@ public class Tips4 : MonoBehaviour
         flash.GetComponent<UnityEngine.UI.Graphic>().DOFade(1, 0.5f).OnComplete(() =>
         {
             // Picks the child by its index rather than by name, as Tips does.
-            flash.transform.GetChild(type).gameObject.SetActive(true);
+            flash.GetChild(type).gameObject.SetActive(true);
             SceneManager.LoadSceneAsync("Game" + (Chapter.selectChapter + 1));
         });
     }
