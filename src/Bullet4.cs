@@ -1,6 +1,3 @@
-using System;
-using System.Runtime;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using DG.Tweening;
 
@@ -16,8 +13,8 @@ public class Bullet4 : MonoBehaviour
 
 	public void desBullet_obj(GameObject obj)
 	{
-		UnityEngine.Object.Destroy(obj);
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(obj);
+		Destroy(gameObject);
 	}
 
 	private void OnCollisionEnter2D(Collision2D obj)
@@ -32,7 +29,7 @@ public class Bullet4 : MonoBehaviour
 		// Destroy waits until the end of the frame, so the level handling below still runs for
 		// this hit.
 		case "upB":
-			UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 			break;
 		}
 		switch (Game4.instance.levelNo)
@@ -42,15 +39,15 @@ public class Bullet4 : MonoBehaviour
 			{
 			case "0":
 			case "p2_0":
-				this.desBullet_obj(obj.gameObject);
+				desBullet_obj(obj.gameObject);
 				break;
 			case "p1":
-				UnityEngine.Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 				break;
 			case "p2_1":
 			{
 				obj.gameObject.AddComponent<Rigidbody2D>().gravityScale = 3f;
-				UnityEngine.Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 				break;
 			}
 			}
@@ -73,10 +70,10 @@ public class Bullet4 : MonoBehaviour
 			case "7":
 			case "8":
 			case "0":
-				this.desBullet_obj(obj.gameObject);
+				desBullet_obj(obj.gameObject);
 				break;
 			case "p4":
-				UnityEngine.Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 				Sound.instance.soundAt(35, 0.5f, 0, true);
 				break;
 			}
@@ -90,11 +87,11 @@ public class Bullet4 : MonoBehaviour
 				if (obj.gameObject.name == "p" + (7 - obj.transform.parent.childCount))
 				{
 					Sound.instance.soundAt(6, 0.5f, 0, true);
-					this.desBullet_obj(obj.gameObject);
+					desBullet_obj(obj.gameObject);
 				}
 				else
 				{
-					UnityEngine.Object.Destroy(base.gameObject);
+					Destroy(gameObject);
 				}
 				break;
 			}
@@ -107,7 +104,7 @@ public class Bullet4 : MonoBehaviour
 				Sound.instance.soundAt(13, 0.5f, 0, true);
 				// The third BoxCollider2D is switched on only after the 2 second rotation ends.
 				// The object needs at least three box colliders.
-				TweenSettingsExtensions.OnComplete<Tweener>(ShortcutExtensions.DORotate(obj.transform, new Vector3(0f, 0f, 0f), 2f, RotateMode.Fast), delegate()
+				obj.transform.DORotate(new Vector3(0f, 0f, 0f), 2f).OnComplete(delegate()
 				{
 					obj.gameObject.GetComponents<BoxCollider2D>()[2].enabled = true;
 				});
@@ -122,11 +119,11 @@ public class Bullet4 : MonoBehaviour
 			{
 			case "p0_":
 			case "p0":
-				UnityEngine.Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 				break;
 			case "p1":
 			case "m2":
-				this.desBullet_obj(obj.gameObject);
+				desBullet_obj(obj.gameObject);
 				break;
 			}
 			break;
@@ -141,8 +138,8 @@ public class Bullet4 : MonoBehaviour
 			case "p02":
 			case "p03":
 			case "p04":
-				UnityEngine.Object.Destroy(obj.gameObject);
-				UnityEngine.Object.Destroy(base.gameObject);
+				Destroy(obj.gameObject);
+				Destroy(gameObject);
 				break;
 			case "p5":
 			{
@@ -151,9 +148,9 @@ public class Bullet4 : MonoBehaviour
 				// level twice.
 				Game4.delay_do(delegate()
 				{
-					UnityEngine.Object.Destroy(base.gameObject);
+					Destroy(gameObject);
 				}, 4f, true);
-				base.gameObject.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+				gameObject.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
 				obj.gameObject.name += "_";
 				break;
 			}
@@ -163,12 +160,12 @@ public class Bullet4 : MonoBehaviour
 			switch (obj.gameObject.name)
 			{
 			case "coin":
-				this.desBullet_obj(obj.gameObject);
+				desBullet_obj(obj.gameObject);
 				Sound.instance.soundAt(7, 0.5f, 0, true);
 				break;
 			case "mon":
 				InputManager4.lockScreen(1000f);
-				this.desBullet_obj(obj.gameObject);
+				desBullet_obj(obj.gameObject);
 				Sound.instance.soundAt(7, 0.5f, 0, true);
 				break;
 			}
@@ -177,7 +174,7 @@ public class Bullet4 : MonoBehaviour
 			switch (obj.gameObject.name)
 			{
 			case "p0":
-				UnityEngine.Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 				break;
 			}
 			break;
@@ -203,7 +200,7 @@ public class Bullet4 : MonoBehaviour
 			{
 			case "m2":
 				Game4.instance.playerDie(0f);
-				UnityEngine.Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 				break;
 			case "00":
 			{
@@ -235,7 +232,7 @@ public class Bullet4 : MonoBehaviour
 			case "p1":
 				// A relative move of 0 over 0.5 seconds acts as a 0.5 second wait before the
 				// collider and sprite appear.
-				TweenSettingsExtensions.OnComplete<Tweener>(TweenSettingsExtensions.SetRelative<Tweener>(ShortcutExtensions.DOMoveX(obj.transform, 0f, 0.5f, false)), delegate()
+				obj.transform.DOMoveX(0f, 0.5f).SetRelative().OnComplete(delegate()
 				{
 					obj.GetComponents<BoxCollider2D>()[1].enabled = true;
 					obj.GetComponent<SpriteRenderer>().enabled = true;
@@ -243,7 +240,7 @@ public class Bullet4 : MonoBehaviour
 				obj.gameObject.name = "p1_";
 				break;
 			case "p3":
-				TweenSettingsExtensions.OnComplete<Tweener>(TweenSettingsExtensions.SetEase<Tweener>(TweenSettingsExtensions.SetRelative<Tweener>(ShortcutExtensions.DOMoveY(obj.transform, -12f, 1.2f, false)), Ease.Linear), delegate()
+				obj.transform.DOMoveY(-12f, 1.2f).SetRelative().SetEase(Ease.Linear).OnComplete(delegate()
 				{
 					obj.transform.parent.FindChild("p4").GetComponent<BoxCollider2D>().enabled = true;
 				});
@@ -261,7 +258,7 @@ public class Bullet4 : MonoBehaviour
 			switch (obj.gameObject.name)
 			{
 			case "p1":
-				UnityEngine.Object.Destroy(obj.gameObject);
+				Destroy(obj.gameObject);
 				Sound.instance.soundAt(6, 0.5f, 0, true);
 				break;
 			case "p6":
@@ -276,16 +273,16 @@ public class Bullet4 : MonoBehaviour
 			{
 				InputManager4.lockScreen(10f);
 				Game4.instance.CancelInvoke("shoot_l3");
-				UnityEngine.Object.Destroy(Game4.instance.player.getLevelObj("p1_par"));
+				Destroy(Game4.instance.player.getLevelObj("p1_par"));
 				Transform p0 = Game4.instance.player.getLevelObj("p0").transform;
-				ShortcutExtensions.DOKill(p0, false);
+				p0.DOKill();
 				p0.name = "p0_";
-				base.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+				GetComponent<Rigidbody2D>().velocity = Vector2.zero;
 				// SetParent keeps the world position, so the bullet stays at (0, 0, -1) under p0.
 				// Destroying p0 later removes the bullet too.
-				base.transform.position = new Vector3(0f, 0f, -1f);
-				base.transform.GetComponent<BoxCollider2D>().enabled = false;
-				base.transform.SetParent(p0);
+				transform.position = new Vector3(0f, 0f, -1f);
+				transform.GetComponent<BoxCollider2D>().enabled = false;
+				transform.SetParent(p0);
 				// Without the "lau3" record, p0 is removed after 2 seconds and m2_l3 runs at 5
 				// seconds. Otherwise p0 goes now and m2_l3 runs after 2 seconds.
 				if (!Chapter.haveRecord("lau3"))
@@ -294,7 +291,7 @@ public class Bullet4 : MonoBehaviour
 					{
 						Sound.instance.stopSound_bc();
 						Sound.instance.soundAt(37, 0.5f, 0, true);
-						UnityEngine.Object.Destroy(p0.gameObject);
+						Destroy(p0.gameObject);
 						Game4.instance.flash_l3(2f);
 					}, 2f, true);
 					Game4.delay_do(delegate()
@@ -306,14 +303,14 @@ public class Bullet4 : MonoBehaviour
 				{
 					Sound.instance.stopSound_bc();
 					Sound.instance.soundAt(37, 0.5f, 0, true);
-					UnityEngine.Object.Destroy(p0.gameObject);
+					Destroy(p0.gameObject);
 					Game4.instance.flash_l3(2f);
 					Game4.delay_do(delegate()
 					{
 						Game4.instance.m2_l3();
 					}, 2f, true);
 				}
-				UnityEngine.Object.Destroy(obj.gameObject);
+				Destroy(obj.gameObject);
 				// The rename applies before the deferred destroy, so another trigger in this frame
 				// no longer matches "p01".
 				obj.name += "_";
@@ -332,14 +329,14 @@ public class Bullet4 : MonoBehaviour
 			switch (obj.name)
 			{
 			case "p1":
-				UnityEngine.Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 				break;
 			case "p1_":
 				break;
 			case "p2":
 				break;
 			case "p5":
-				UnityEngine.Object.Destroy(obj.gameObject);
+				Destroy(obj.gameObject);
 				break;
 			case "p6":
 				obj.gameObject.name = "p6_";
