@@ -136,8 +136,7 @@ public class Gui0 : MonoBehaviour {
 	}
 	
 	public void buttonDown(Transform button){
-		Vector3 local = button.localScale;
-		button.localScale = local * 0.8f;
+		button.localScale = button.localScale * 0.8f;
 	}
 	
 }

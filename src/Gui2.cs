@@ -141,8 +141,7 @@ public class Gui2 : MonoBehaviour {
 	/// Each call scales by 0.8, so the effect compounds: two calls leave 0.64.
 	/// </summary>
 	public void buttonDown(Transform button){
-		Vector3 scale = button.localScale;
-		button.localScale = scale * 0.8f;
+		button.localScale = button.localScale * 0.8f;
 	}
 
 

@@ -242,7 +242,7 @@ public class InputManager4 : MonoBehaviour
                 lockScreen(10);
                 break;
             case "tipBc":
-                Game4.instance.showTips(obj.gameObject);
+                Game4.instance.showTips(obj);
                 break;
             case "start1":
                 PlayerPrefs.DeleteAll();

@@ -97,7 +97,7 @@ public class Player0 : MonoBehaviour {
     {
         GameObject p10 = getLevelObj("p10");
         if (p10 == null) { return; }
-        if (p10.activeSelf == false)
+        if (!p10.activeSelf)
         {
             // Left edge of the camera view in world units; a player more than 0.3 past it to the
             // left triggers loadLevel(1) instead of the rest.
